@@ -1,0 +1,27 @@
+using UnityEngine;
+using Backend;
+using Backend.Models;
+using Backend.Models.Core;
+using Backend.Models.Response;
+using Backend.Models.Enum;
+using Core;
+using Scenes.MainMenu;
+using Scenes.GameOver;
+using Scenes.Collection;
+using Utils;
+using Audio;
+using UI.PopUp;
+using SimpleJSON;
+using UnityEngine.SceneManagement;
+using UInity = UnityEngine;
+using UI;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+namespace Scenes.FreeMode
+{
+    public class DailyQuest : MonoBehaviour
+    {
+
+    }
+}

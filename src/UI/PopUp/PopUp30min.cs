@@ -1,0 +1,126 @@
+using UnityEngine;
+using System.Collections.Generic;
+using Backend;
+using Backend.Models;
+using Backend.Models.Core;
+using Backend.Models.Enum;
+using UI.PopUp;
+using Utils;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using UInity = UnityEngine;
+using Core;
+using UnityEngine.SceneManagement;
+
+namespace UI.PopUp
+{
+    public class PopUp30min : PopUpDialog
+    {
+        public Button Close;
+        public RectTransform Container;
+
+        public GameObject prefabTodayInfo;
+        public GameObject loading;
+        // Use this for initialization
+        void Start()
+        {
+            Close.onClick.AddListener(PopUpManager.Pop);
+        }
+
+        public void ClosePopUp()
+        {
+            Destroy(transform.gameObject);
+            PlayerPrefs.SetString("PopUpOn30min", "false");
+        }
+
+        public void DisplayTodayInfo(List<TournamentInfo> info, List<Tournament> Tournamentss)
+        {
+            while (Container.childCount > 0)
+            {
+                var todayInfo = Container.GetChild(0);
+                todayInfo.transform.SetParent(null);
+                Destroy(todayInfo.gameObject);
+            }
+
+            foreach (var tournamentInfo in info)
+            {
+
+                foreach (TournamentRoom roomInfo in tournamentInfo.Rooms)
+                {
+
+                    var todayInfo = Instantiate(prefabTodayInfo).GetComponent<RectTransform>();
+                    var tournamentText = todayInfo.Find("today");
+                    var roomTextbtn = todayInfo.Find("room");
+                    var scheduleText = todayInfo.Find("sched");
+
+                    todayInfo.name = roomInfo.Name;
+                    tournamentText.GetComponent<Text>().text = tournamentInfo.Name;
+                    roomTextbtn.GetComponent<Text>().text = roomInfo.Name;
+                    scheduleText.GetComponent<Text>().text = roomInfo.Schedule.ToString();
+
+                    foreach (var tournament in Tournamentss)
+                    {
+                        if (tournament.Name == tournamentInfo.Name)
+                        {
+                            tournamentText.GetComponent<Button>().onClick.AddListener(delegate {
+                                OnTournamentClicked(tournament);
+                            });
+
+                            ServiceAPI.GetTournamentRooms(rooms =>
+                            {
+                                List<TournamentRoom> room = rooms.FindAll(tournamentRoom => tournamentRoom.Name == todayInfo.name);
+
+                                foreach (Backend.Models.TournamentRoom roomv in room)
+                                {
+                                    if (todayInfo.name == roomv.Name)
+                                    {
+                                        roomTextbtn.GetComponent<Button>().onClick.AddListener(delegate
+                                        {
+                                            OnRoomDetails(roomv, tournament);
+                                        });
+                                        break;
+                                    }
+                                }
+                            }, error =>
+                            {
+
+
+                            });
+                            break;
+
+                        }
+                    }
+
+                    Container.AddChild(todayInfo);
+                }
+
+            }
+        }
+
+        public void OnTournamentClicked(Tournament info)
+        {
+            PlayerPrefs.SetInt("TournamentList", 1);
+            Singleton<ScenePayload>.Instance.SetPayload("TournamentRoomList", info);
+            loading.SetActive(true);
+            SceneManager.LoadSceneAsync("TournamentRoomList");
+        }
+
+        void OnRoomDetails(TournamentRoom roomInfo, Tournament tournament)
+        {
+            PlayerPrefs.SetInt("RoomDetail", 1);
+            var dy = new Dictionary<string, object>();
+            dy.Add("Tournament", tournament);
+            dy.Add("RoomInfo", roomInfo);
+
+            Singleton<ScenePayload>.Instance.SetPayload("TournamentRoomDetails", dy);
+            loading.SetActive(true);
+            SceneManager.LoadSceneAsync("TournamentRoomDetails");
+        }
+
+        void OnRoomDetails2(TournamentRoom roomInfo)
+        {
+        }
+
+    }
+
+}
