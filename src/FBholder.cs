@@ -5,7 +5,6 @@ using SimpleJSON;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using System.Collections.Generic;
-using Images;
 using UI.PopUp;
 using Utils;
 

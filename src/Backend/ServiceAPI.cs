@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Text.Json;
 using Backend.Models;
 using UnityEngine;
 using Utils;
@@ -109,6 +110,7 @@ namespace Backend
         {
           if (onComplete == null) yield break;
           if (string.IsNullOrEmpty(text)) { onComplete.SafeInvoke(null); yield break; }
+          onComplete.SafeInvoke(FromJson(JsonDocument.Parse(text).RootElement));
         }
         else
         {
@@ -117,6 +119,29 @@ namespace Backend
           int code;
           int.TryParse(err[0], out code);
           onError.SafeInvoke(new Error(code, err.Length > 1 ? err[1] : error));
+        }
+      }
+
+      static object FromJson(JsonElement json)
+      {
+        switch (json.ValueKind)
+        {
+          case JsonValueKind.Object:
+            var dict = new Dictionary<string, object>();
+            foreach (var entry in json.EnumerateObject()) { dict[entry.Name] = FromJson(entry.Value); }
+            return dict;
+          case JsonValueKind.Array:
+            var list = new List<object>();
+            foreach (var entry in json.EnumerateArray()) { list.Add(FromJson(entry)); }
+            return list;
+          case JsonValueKind.String: return json.GetString();
+          case JsonValueKind.Number:
+            long number;
+            if (json.TryGetInt64(out number)) return number;
+            return json.GetDouble();
+          case JsonValueKind.True: return true;
+          case JsonValueKind.False: return false;
+          default: return null;
         }
       }
     }
@@ -151,6 +176,7 @@ namespace Backend
       {
         if (data is Dictionary<string, object>)
         {
+          onComplete.SafeInvoke(new User(data as Dictionary<string, object>));
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);
@@ -165,6 +191,7 @@ namespace Backend
       {
         if (data is Dictionary<string, object>)
         {
+          onComplete.SafeInvoke(new User(data as Dictionary<string, object>));
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);
@@ -179,6 +206,7 @@ namespace Backend
       {
         if (data is Dictionary<string, object>)
         {
+          onComplete.SafeInvoke(new User(data as Dictionary<string, object>));
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);
@@ -196,6 +224,7 @@ namespace Backend
       {
         if (data is Dictionary<string, object>)
         {
+          onComplete.SafeInvoke(new User(data as Dictionary<string, object>));
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);
@@ -211,6 +240,7 @@ namespace Backend
       {
         if (data is Dictionary<string, object>)
         {
+          onComplete.SafeInvoke(new User(data as Dictionary<string, object>));
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);
@@ -243,6 +273,15 @@ namespace Backend
     
     public static void GetTournaments(Action<List<Tournament>> onComplete, Action<Error> onError = null)
     {
+      Post(API_BASE_URL + "tournament", data =>
+      {
+        if (data is List<object>)
+        {
+          var list = (data as List<object>).ConvertAll(entry => new Tournament(entry as Dictionary<string, object>));
+          onComplete.SafeInvoke(list);
+        }
+        else onError.SafeInvoke(new Error("Invalid response format"));
+      }, onError);
     }
 
     public static void GetTodayTournament(Action<List<TournamentInfo>> onComplete, Action<Error> onError = null)
@@ -282,6 +321,8 @@ namespace Backend
       {
         if (data is List<object>)
         {
+          var list = (data as List<object>).ConvertAll(entry => new FishData(entry as Dictionary<string, object>));
+          onComplete.SafeInvoke(list);
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);
@@ -306,6 +347,8 @@ namespace Backend
       {
         if (data is List<object>)
         {
+          var list = (data as List<object>).ConvertAll(entry => new Gacha(entry as Dictionary<string, object>));
+          onComplete.SafeInvoke(list);
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);
@@ -421,6 +464,7 @@ namespace Backend
       {
         if (data is Dictionary<string, object>)
         {
+          onComplete.SafeInvoke(new User(data as Dictionary<string, object>));
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);
@@ -493,6 +537,7 @@ namespace Backend
       {
         if (data is Dictionary<string, object>)
         {
+          onComplete.SafeInvoke(new User(data as Dictionary<string, object>));
         }
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);

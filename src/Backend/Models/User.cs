@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
+using Utils;
 
 namespace Backend.Models
 {
@@ -21,6 +23,26 @@ namespace Backend.Models
     public DateTime LastLogin;
 
     public string Token;
+
+    public User()
+    {
+    }
+
+    public User(Dictionary<string, object> json)
+    {
+      Name = json.Field<string>("name");
+      Email = json.Field<string>("email");
+      FbId = json.Field<string>("fb_uid");
+      Avatar = json.Field<string>("avatar");
+      PlayerId = json.Field<int>("id");
+      Gem = json.Field<int>("gem");
+      Loyalty = json.Field<int>("loyalty");
+      Energy = json.Field<int>("energy");
+      Coin = json.Field<int>("coin");
+      Registered = json.Field<DateTime>("registered");
+      LastLogin = json.Field<DateTime>("last_login");
+      Token = json.Field<string>("player_token");
+    }
 
     public void CopyFrom(User user)
     {

@@ -1,12 +1,8 @@
 using UnityEngine;
 using Backend;
 using Backend.Models;
-using Backend.Models.Core;
-using Backend.Models.Response;
-using Backend.Models.Enum;
 using Core;
 using Scenes.MainMenu;
-using Scenes.GameOver;
 using Scenes.Collection;
 using Utils;
 using Audio;

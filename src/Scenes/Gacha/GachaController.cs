@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Backend;
-using Backend.Models.Gacha;
+using static Backend.Models.Gacha;
 using UI;
 using UI.PopUp;
 using UnityEngine;
@@ -10,7 +10,6 @@ using DG.Tweening;
 using Audio;
 using Core;
 using Utils;
-using Backend.Models.Payload;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 

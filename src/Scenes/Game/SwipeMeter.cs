@@ -1,5 +1,4 @@
 using UnityEngine;
-using Gamelogic;
 
 namespace Scenes.Game
 {

@@ -6,7 +6,6 @@ using UnityEngine.SceneManagement;
 
 using Backend;
 using Backend.Models;
-using Backend.CodeGenerated;
 
 using Core;
 using Core.Models;

@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using UI;
 
-using Core.GemTransaction;
 
 namespace Scenes.GemShop 
 {

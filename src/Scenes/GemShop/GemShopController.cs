@@ -2,13 +2,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-using Core.Common;
 using Core.Models;
-using Core.GemTransaction;
 
 using Backend;
 using Backend.Models;
-using Backend.CodeGenerated;
 
 using UI;
 using UI.PopUp;

@@ -5,7 +5,6 @@ using Audio;
 using Backend.Models;
 using Core;
 using Core.Models;
-using UI.Behaviours;
 using UI.PopUp;
 using UnityEngine;
 using UnityEngine.UI;

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Core;
-using Core.JackpotFishing;
 using Backend.Models;
 using Audio;
 using Utils;

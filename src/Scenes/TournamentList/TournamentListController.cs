@@ -1,6 +1,5 @@
 using System;
 using Backend.Models;
-using Core.Network;
 using Core;
 using UnityEngine;
 using UnityEngine.UI;

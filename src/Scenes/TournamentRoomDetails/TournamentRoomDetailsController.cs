@@ -1,6 +1,5 @@
 using Backend;
 using Backend.Models;
-using Scenes.RoomDetails;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -17,7 +16,6 @@ using DG.Tweening;
 using Audio;
 using UI.PopUp;
 using Utils;
-using Tutorial;
 
 namespace Scenes.TournamentRoomDetails {
     public class TournamentRoomDetailsController : MonoBehaviour {

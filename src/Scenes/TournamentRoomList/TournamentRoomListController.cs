@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Audio;
 using Backend.Models;
 using Core;
-using Restful;
 using UI.PopUp;
 using UnityEngine;
 using UnityEngine.Events;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Backend;
 using Backend.Models;
-using Backend.Models.Core;
-using Backend.Models.Enum;
 using UI.PopUp;
 using Utils;
 using UnityEngine.UI;

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Backend.Models
+{
+  public class GachaSetting
+  {
+    public GachaSetting(Dictionary<string, object> json)
+    {
+    }
+  }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace Backend.Models
+{
+  public class NewsData
+  {
+    public NewsData(Dictionary<string, object> json)
+    {
+    }
+  }
+}

@@ -1,0 +1,8 @@
+namespace Core.Models
+{
+    public enum GameMode
+    {
+        Free,
+        Tournament
+    }
+}

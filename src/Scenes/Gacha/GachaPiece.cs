@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Scenes.Gacha
+{
+    public class GachaPiece : MonoBehaviour
+    {
+    }
+}

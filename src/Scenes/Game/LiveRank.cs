@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Scenes.Game
+{
+    public class LiveRank : MonoBehaviour
+    {
+    }
+}

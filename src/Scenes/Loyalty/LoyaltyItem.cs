@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Scenes.Loyalty
+{
+    public class LoyaltyItem : MonoBehaviour
+    {
+    }
+}

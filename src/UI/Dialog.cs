@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI
+{
+    public class Dialog : MonoBehaviour
+    {
+        public Button Ok;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace UI.PopUp
+{
+    public class PopUpDialog : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace UI.PopUp
+{
+    public class WaitingPopUp : MonoBehaviour
+    {
+        public Text Message;
+    }
+}

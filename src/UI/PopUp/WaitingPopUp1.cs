@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace UI.PopUp
+{
+    public class WaitingPopUp1 : MonoBehaviour
+    {
+    }
+}
