@@ -151,19 +151,18 @@ namespace UnityEngine
         public void SetColor(Color value) { color = value; }
     }
 
+    /// <summary>Plays silently: a clip plays for its length, a looped one until stopped.</summary>
     public sealed class AudioSource : Behaviour
     {
+        float endsAt;
+
         public AudioClip clip { get; set; }
 
         public bool loop { get; set; }
 
-        public bool isPlaying { get; private set; }
+        public bool isPlaying { get { return clip != null && (loop || Time.unscaledTime < endsAt); } }
 
-        public float volume { get; set; } = 1f;
-
-        public void Play() { isPlaying = clip != null; }
-
-        public void Stop() { isPlaying = false; }
+        public void Play() { endsAt = clip == null ? 0f : Time.unscaledTime + clip.length; }
 
         public void PlayOneShot(AudioClip clip) { }
     }
