@@ -21,7 +21,7 @@ click PopUp/PopUpContainer/LoginForm(Clone)/Ok
 wait 1
 ";
 
-        /// <summary>Runs the commands in a new host process; answers maps a data path (e.g. "blog/public/api/is_this_you.json") to the text that answers it instead.</summary>
+        /// <summary>Runs the commands in a new host process; answers maps a data path (e.g. "blog/public/api/is_this_you.json") to the text that answers it instead, or to null for no answer (404).</summary>
         public static string Run(string commands, string scene = "Preloader", Dictionary<string, string> answers = null)
         {
             var args = new List<string> { Path.Combine(bin, "Play.dll") };
@@ -34,7 +34,8 @@ wait 1
                 {
                     var file = Path.Combine(data, answer.Key);
                     Directory.CreateDirectory(Path.GetDirectoryName(file));
-                    File.WriteAllText(file, answer.Value);
+                    if (answer.Value == null) File.Delete(file);
+                    else File.WriteAllText(file, answer.Value);
                 }
                 args.Add("--data");
                 args.Add(data);

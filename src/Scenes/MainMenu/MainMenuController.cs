@@ -139,7 +139,7 @@ namespace Scenes.MainMenu
             List<TargetFish> lf = new List<TargetFish>();
             ScenePayload.Instance.SetPayload("Game", new GameInitData
             {
-                Mode = GameMode.Tournament,
+                Mode = GameMode.Free,
                 Session = null,
                 Targets = lf,
                 TimeLimit = 60,
@@ -191,6 +191,11 @@ public class PreloaderController : MonoBehaviour
     {
         string AppId = "YOUR_ADMOB_APP_ID";
         GoogleMobileAds.Api.MobileAds.Initialize(AppId);
+        Backend.ServiceAPI.GetFishData(fish =>
+        {
+            JackpotFishing.FishData.Clear();
+            JackpotFishing.FishData.AddRange(fish);
+        });
         OneSignalNotifController.Instance.GetIds();
     }
     public void GoToLogin()
