@@ -16,27 +16,89 @@ namespace Play
         static readonly Dictionary<string, Entry> scenes = new Dictionary<string, Entry>
         {
             { "Preloader", Scene(typeof(PreloaderController)) },
-            { "Login", Scene(typeof(LoginController), typeof(FBholder)) },
-            { "MainMenu", Scene(new[] { typeof(Scenes.MainMenu.MainMenuController), typeof(InboxButton), typeof(LogoutApps), typeof(CekingMainMenu) }, world =>
+            { "Login", Scene(new[] { typeof(LoginController), typeof(FBholder) }, world =>
                 {
+                    // The panels that the code opens start hidden, as in the scene file.
+                    var login = world.GetComponent<LoginController>();
+                    foreach (var panel in new[] { login.Info, login.ReVerifikasi, login.alreadyLogin, login.openStoreBtn.gameObject, world.GetComponent<FBholder>().UpdateUsername })
+                        panel.SetActive(false);
+                }) },
+            { "MainMenu", Scene(new[] { typeof(Scenes.MainMenu.MainMenuController), typeof(LogoutApps) }, world =>
+                {
+                    // The loading overlay and the info panel start hidden, as in the scene file.
+                    var menu = world.GetComponent<Scenes.MainMenu.MainMenuController>();
+                    menu.loading.SetActive(false);
+                    menu.info.SetActive(false);
+                    // Objects of their own: on an error InboxButton hides its object, and CekingMainMenu destroys its own after 15 s.
+                    Engine.NewSceneObject("InboxButton").AddComponent<InboxButton>();
+                    Engine.NewSceneObject("CekingMainMenu").AddComponent<CekingMainMenu>();
                     Engine.NewSceneObject("Slider");
                     Engine.NewSceneObject("WarningPopUp30min").AddComponent<UI.PopUp.PopUp30min>();
                 }) },
-            { "Game", Scene(typeof(Scenes.Game.GameController)) },
+            { "Game", Scene(new[] { typeof(Scenes.Game.GameController), typeof(ReelAnimation) }, world =>
+                {
+                    var game = world.GetComponent<Scenes.Game.GameController>();
+                    var fisherMan = game.fisherMan.gameObject.AddComponent<Scenes.Game.FisherMan>();
+                    fisherMan.OnThrowBobber = new UnityEngine.Events.UnityEvent();
+                    fisherMan.OnThrowBobber.AddListener(game.OnThrowBobber);
+                    fisherMan.OnFinishCasting = new UnityEngine.Events.UnityEvent();
+                    fisherMan.OnFinishCasting.AddListener(game.OnFinishCasting);
+                    game.fisherMan.OnPlay = name => { if (name == "Cast") { fisherMan.ThrowBobber(); fisherMan.FinishCasting(); } };
+                    game.gui.quitDialog.gameObject.SetActive(false);
+                    game.gui.swipeMeter.gameObject.SetActive(false);
+                    game.gui.swipeDown.gameObject.SetActive(false);
+                    game.gui.signSuccess.SetActive(false);
+                    game.YourWeight.text = "0";
+                }) },
             { "GameResult", Scene(typeof(Scenes.GameResult.GameResultController)) },
             { "FreeMode", Scene(typeof(Scenes.FreeMode.FreeModeController)) },
-            { "Gacha", Scene(typeof(Scenes.Gacha.GachaController)) },
-            { "GemShop", Scene(typeof(Scenes.GemShop.GemShopController), typeof(GemShop), typeof(Purchaser)) },
+            { "Gacha", Scene(new[] { typeof(Scenes.Gacha.GachaController) }, world =>
+                {
+                    var gacha = world.GetComponent<Scenes.Gacha.GachaController>();
+                    gacha.FrontSide = gacha.gui.SpinBoard.rectTransform;
+                }) },
+            { "GemShop", Scene(new[] { typeof(Scenes.GemShop.GemShopController), typeof(GemShop), typeof(Purchaser) }, world =>
+                {
+                    foreach (var listing in world.GetComponent<GemShop>().Listing) listing.AddComponent<GemListing>().purchaser = world.GetComponent<Purchaser>();
+                }) },
             { "Point", Scene(typeof(Scenes.TournamentList.PointController)) },
             { "Collection", Scene(typeof(Scenes.Collection.CollectionController)) },
             { "Loyalty", Scene(typeof(Scenes.Loyalty.LoyaltyController)) },
-            { "TournamentList", Scene(typeof(Scenes.TournamentList.TournamentController)) },
+            { "TournamentList", Scene(new[] { typeof(Scenes.TournamentList.TournamentController) }, world =>
+                {
+                    var tournament = world.GetComponent<Scenes.TournamentList.TournamentController>();
+                    foreach (var day in tournament.Events) day.transform.SetParent(tournament.EvenParent, false);
+                    foreach (var day in tournament.Cursor) day.transform.SetParent(tournament.CursorParent, false);
+                }) },
             { "TournamentRoomList", Scene(typeof(Scenes.TournamentRoomList.TournamentRoomListController)) },
-            { "NewDetailFormFree", Scene(typeof(DetailRoomFree)) },
-            { "TournamentRoomDetails", Scene(typeof(Scenes.TournamentRoomDetails.TournamentRoomDetailsController)) },
-            { "GameResultTournament", Scene(typeof(GameResultTournament)) },
-            { "GameResultTournamentVoucher", Scene(typeof(GameResultTournamentVoucher)) },
-            { "UserInbox", Scene(typeof(Scenes.UserInbox.UserInboxController)) },
+            { "NewDetailFormFree", Scene(new[] { typeof(DetailRoomFree) }, world =>
+                {
+                    // The panels that the code opens start hidden, as in the scene file.
+                    var detail = world.GetComponent<DetailRoomFree>();
+                    detail.term2.SetActive(false);
+                    detail.termCondition.SetActive(false);
+                }) },
+            { "TournamentRoomDetails", Scene(new[] { typeof(Scenes.TournamentRoomDetails.TournamentRoomDetailsController) }, world =>
+                {
+                    var details = world.GetComponent<Scenes.TournamentRoomDetails.TournamentRoomDetailsController>();
+                    details.CONTENT_LEADERBOARD = details.gui.LeaderboardView.gameObject;
+                    details.TermAndCondt.SetActive(false);
+                    details.Your.SetActive(false);
+                    details.panel.SetActive(false);
+                }) },
+            { "GameResultTournament", Scene(new[] { typeof(GameResultTournament) }, world =>
+                {
+                    foreach (var winner in world.GetComponent<GameResultTournament>().winner) winner.SetActive(false);
+                }) },
+            { "GameResultTournamentVoucher", Scene(new[] { typeof(GameResultTournamentVoucher) }, world =>
+                {
+                    world.GetComponent<GameResultTournamentVoucher>().Winner.SetActive(false);
+                    world.GetComponent<GameResultTournamentVoucher>().Loss.SetActive(false);
+                }) },
+            { "UserInbox", Scene(new[] { typeof(Scenes.UserInbox.UserInboxController) }, world =>
+                {
+                    world.GetComponent<Scenes.UserInbox.UserInboxController>().loading.SetActive(false);
+                }) },
         };
 
         static Entry Scene(params Type[] world) { return new Entry { World = world }; }
