@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads load at once, a shown rewarded video rewards and closes at once, banners do nothing.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads load at once, a shown rewarded video rewards and closes at once, banners are reported ("ad: banner ...") and do nothing else.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -29,13 +29,15 @@ namespace GoogleMobileAds.Api
 
     public class BannerView
     {
-        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { }
+        readonly AdPosition position;
 
-        public void LoadAd(AdRequest request) { }
+        public BannerView(string adUnitId, AdSize adSize, AdPosition position) { this.position = position; }
 
-        public void Show() { }
+        public void LoadAd(AdRequest request) { UnityEngine.Engine.Print("ad: banner loaded at " + position); }
 
-        public void Destroy() { }
+        public void Show() { UnityEngine.Engine.Print("ad: banner shown at " + position); }
+
+        public void Destroy() { UnityEngine.Engine.Print("ad: banner destroyed"); }
     }
 
     public class AdFailedToLoadEventArgs : EventArgs

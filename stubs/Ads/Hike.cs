@@ -1,4 +1,4 @@
-// Stand-in for the Hike ads SDK (HikeManager, Hike_example): its ads are ready at once and clicking them does nothing here.
+// Stand-in for the Hike ads SDK (HikeManager, Hike_example): its ads are ready at once; showing and clicking one is reported ("ad: ...") and does nothing else here.
 using UnityEngine;
 
 public class HikeManager : MonoBehaviour
@@ -27,10 +27,10 @@ public class HikeManager : MonoBehaviour
         if (!current) current = this;
     }
 
-    public void clickAds() { }
+    public void clickAds() { Engine.Print("ad: Hike ad clicked"); }
 }
 
 public class Hike_example : MonoBehaviour
 {
-    public void onButtonClick() { }
+    public void onButtonClick() { Engine.Print("ad: Hike example ad shown"); }
 }

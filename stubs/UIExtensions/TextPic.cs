@@ -8,5 +8,8 @@ namespace UnityEngine.UI.Extensions
         public class HrefClickEvent : UnityEvent<string> { }
 
         public HrefClickEvent onHrefClick = new HrefClickEvent();
+
+        /// <summary>A click on the link named hrefName, as a pointer click over that link's text gives (for the host's call).</summary>
+        public void ClickHref(string hrefName) { onHrefClick.Invoke(hrefName); }
     }
 }
