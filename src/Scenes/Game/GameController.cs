@@ -523,7 +523,10 @@ namespace Scenes.Game
 				ttt.Add(TargetFishes[i]);
 
 			}
-			gameInitData.Targets = ttt;
+			if (gameInitData.Targets.All(f => f.isCaught != TargetFish.Status.NotYet))
+			{
+				gameInitData.Targets.AddRange(ttt);
+			}
 
 			var bobberSr = bobber.GetComponent<SpriteRenderer>();
 			bobberSr.enabled = true;
@@ -884,6 +887,18 @@ namespace Scenes.Game
 			switch (state)
 			{
 				case FishingState.Idle:
+					if (freeModenya && baits == 0)
+					{
+						ScenePayload.Instance.SetPayload("GameResult", new GameResultData
+						{
+							Session = gameInitData.Session,
+							Mode = gameInitData.Mode,
+							Result = gameInitData.Targets,
+							RoomName = gameInitData.RoomName
+						});
+						loading.SetActive(true);
+						SceneManager.LoadSceneAsync("GameResult");
+					}
 					if (IsTournament)
 					{
 						FetchFish();
@@ -975,6 +990,9 @@ namespace Scenes.Game
 
 						});
 
+					activeFish.FishId = JackpotFishing.FishData.FindIndex(f => f.Id == fish.Id);
+					activeFish.Weight = fish.WeightFish;
+					activeFish.Score = Mathf.CeilToInt(fish.WeightFish);
 					SetActiveFishState(TargetFish.Status.Caught);
 					var caughtCount = gameInitData.Targets.Count(f => f.isCaught == TargetFish.Status.Caught);
 					gui.texts.fish.text = "{0}".With(caughtCount);
@@ -1190,9 +1208,10 @@ namespace Scenes.Game
 
 			if (toDetailGame)
 			{
-				timeLeftToDetailGame -= Time.deltaTime;
+				timeLeftToDetailGame -= Time.unscaledDeltaTime;
 				if (timeLeftToDetailGame<0)
                 {
+					Time.timeScale = 1;
 					if (JackpotFishing.detailGame.TournamentID == "1")
 					{
 						SceneManager.LoadSceneAsync("GameResultTournamentVoucher");
@@ -1201,6 +1220,7 @@ namespace Scenes.Game
 					{
 						SceneManager.LoadSceneAsync("GameResultTournament");
 					}
+					return;
 				}			
 				
             }
