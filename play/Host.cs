@@ -184,6 +184,7 @@ namespace Play
             if (selectable != null && !selectable.interactable) line.Append(" (not interactable)");
             var image = go.GetComponents<Image>().FirstOrDefault();
             if (image != null && image.overrideSprite != null && image.overrideSprite.name.Length > 0) line.Append(" sprite=").Append(image.overrideSprite.name);
+            if (image != null && image.color != Color.white) line.Append(" color=").Append(image.color);
             Engine.Print(line.ToString());
             foreach (Transform child in go.transform) Show(child.gameObject, depth + 1);
         }

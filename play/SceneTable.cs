@@ -66,6 +66,7 @@ namespace Play
             { "Loyalty", Scene(typeof(Scenes.Loyalty.LoyaltyController)) },
             { "TournamentList", Scene(new[] { typeof(Scenes.TournamentList.TournamentController) }, world =>
                 {
+                    // The calendar's day marks are children of EvenParent and CursorParent, which HideAll walks.
                     var tournament = world.GetComponent<Scenes.TournamentList.TournamentController>();
                     foreach (var day in tournament.Events) day.transform.SetParent(tournament.EvenParent, false);
                     foreach (var day in tournament.Cursor) day.transform.SetParent(tournament.CursorParent, false);
@@ -81,6 +82,7 @@ namespace Play
             { "TournamentRoomDetails", Scene(new[] { typeof(Scenes.TournamentRoomDetails.TournamentRoomDetailsController) }, world =>
                 {
                     var details = world.GetComponent<Scenes.TournamentRoomDetails.TournamentRoomDetailsController>();
+                    // The leaderboard rows' parent is the one the code looks in for them; the panels that the code opens start hidden.
                     details.CONTENT_LEADERBOARD = details.gui.LeaderboardView.gameObject;
                     details.TermAndCondt.SetActive(false);
                     details.Your.SetActive(false);
@@ -88,10 +90,12 @@ namespace Play
                 }) },
             { "GameResultTournament", Scene(new[] { typeof(GameResultTournament) }, world =>
                 {
+                    // The panels that the code opens start hidden, as in the scene file.
                     foreach (var winner in world.GetComponent<GameResultTournament>().winner) winner.SetActive(false);
                 }) },
             { "GameResultTournamentVoucher", Scene(new[] { typeof(GameResultTournamentVoucher) }, world =>
                 {
+                    // The panels that the code opens start hidden, as in the scene file.
                     world.GetComponent<GameResultTournamentVoucher>().Winner.SetActive(false);
                     world.GetComponent<GameResultTournamentVoucher>().Loss.SetActive(false);
                 }) },

@@ -54,7 +54,7 @@ namespace Scenes.Collection
         void Start()
         {
             
-            StartCoroutine(getShowFishCollection());
+            JackpotFishing.LoadFishCollection(collection => StartCoroutine(getShowFishCollection()));
             
         }
 

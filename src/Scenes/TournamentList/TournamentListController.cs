@@ -93,6 +93,7 @@ namespace Scenes.TournamentList
                 PlayerPrefs.SetInt("LAGI_PURCHASE", 0);
                 PlayerPrefs.SetString("LAGI_PURCHASE_TEXT", string.Empty);
                 onClickBanner(PlayerPrefs.GetString("URL_HABIS_TRANSAKSI"));
+                PlayerPrefs.SetString("URL_HABIS_TRANSAKSI", string.Empty);
             }
         }
 
