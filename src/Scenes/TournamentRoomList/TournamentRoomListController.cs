@@ -137,6 +137,9 @@ namespace Scenes.TournamentRoomList
                     {
                         TournamentRoomListEntry newRoom = Instantiate<TournamentRoomListEntry>(tournaments);
                         newRoom.loading = loading;
+                        newRoom.TournamentName = tournament.Name;
+                        newRoom.TournamensGemsRequired = tournament.GemReq.ToString();
+                        newRoom.TournamensTimer = tournament.TimeLimit.ToString();
                         // Both branches set the same fields and colour; for tournament 1 the
                         // colour is applied before OnDiKlik rather than after.
                         if(tournament.Id == 1){
