@@ -115,6 +115,15 @@ namespace Tests
             Assert.EndsWith("TournamentRoomList NewDetailFormFree Game", Scenes(output));
         }
 
+        [Fact]
+        public void RoomListThatCannotReachTheServerShowsTheErrorWhoseOkClosesIt()
+        {
+            var output = Game.Run(List + "click World/gui/Content/Gem Cup/Enter\nwait 1\nshow PopUp\nclick PopUp/PopUpContainer/MessagePopUp(Clone)/Ok\nwait 0.1\nshow PopUp", answers: Api("tournament_room", null));
+
+            Assert.Contains("MessagePopUp(Clone)", output.After("scene: TournamentRoomList"));
+            Assert.EndsWith("PopUp [Canvas]\n  PopUpContainer\nquit\n", output);
+        }
+
         [Theory]
         [InlineData("Belum Dimulai", "0", "100", "Gem Tidak Mencukupi", "Belum Register", false)]
         [InlineData("Belum Dimulai", "0", "50", "Belum Dimulai", "Belum Register", true)]
