@@ -43,13 +43,9 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture != null ? texture.name : "" };
+            return new Sprite { name = texture != null ? texture.name : "" };
         }
     }
 
@@ -93,9 +89,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
 
-        public float progress { get { return isDone ? 1f : 0f; } }
-
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     /// <summary>Plays no clips: a trigger or a state asked for is handed to the host's wiring, as a clip's events would.</summary>
@@ -108,17 +101,10 @@ namespace UnityEngine
 
         public void SetTrigger(string name) { OnPlay?.Invoke(name); }
 
-        public void ResetTrigger(string name) { }
-
         public void Play(string stateName) { OnPlay?.Invoke(stateName); }
 
         public void Play(string stateName, int layer) { Play(stateName); }
 
-        public void SetBool(string name, bool value) { }
-
-        public void SetFloat(string name, float value) { }
-
-        public void SetInteger(string name, int value) { }
     }
 
     public sealed class SpriteRenderer : Behaviour
@@ -128,18 +114,13 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
     }
 
-    public sealed class Canvas : Behaviour
-    {
-        public int sortingOrder { get; set; }
-    }
+    public sealed class Canvas : Behaviour { }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha { get; set; } = 1f;
 
         public bool interactable { get; set; } = true;
-
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public sealed class CanvasRenderer : Component

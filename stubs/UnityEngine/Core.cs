@@ -11,19 +11,7 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public static Vector2 zero { get { return new Vector2(0, 0); } }
-
-        public static Vector2 one { get { return new Vector2(1, 1); } }
-
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
-
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-
-        public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t); }
 
         public static implicit operator Vector3(Vector2 v) { return new Vector3(v.x, v.y, 0); }
 
@@ -42,10 +30,6 @@ namespace UnityEngine
 
         public static Vector3 one { get { return new Vector3(1, 1, 1); } }
 
-        public static Vector3 up { get { return new Vector3(0, 1, 0); } }
-
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
 
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
@@ -55,13 +39,6 @@ namespace UnityEngine
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t); }
 
         public override string ToString() { return "({0}, {1}, {2})".Replace("{0}", x.ToString("F1", CultureInfo.InvariantCulture)).Replace("{1}", y.ToString("F1", CultureInfo.InvariantCulture)).Replace("{2}", z.ToString("F1", CultureInfo.InvariantCulture)); }
-    }
-
-    public struct Quaternion
-    {
-        public float x, y, z, w;
-
-        public static Quaternion identity { get { return new Quaternion { w = 1 }; } }
     }
 
     public struct Color
@@ -76,7 +53,6 @@ namespace UnityEngine
         public static Color green { get { return new Color(0, 1, 0); } }
         public static Color yellow { get { return new Color(1, 0.92f, 0.016f); } }
         public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f); } }
-        public static Color gray { get { return grey; } }
         public static Color clear { get { return new Color(0, 0, 0, 0); } }
 
         public static bool operator ==(Color a, Color b) { return a.r == b.r && a.g == b.g && a.b == b.b && a.a == b.a; }
@@ -110,10 +86,6 @@ namespace UnityEngine
         public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
         public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int RoundToInt(float f) { return (int)Math.Round(f, MidpointRounding.ToEven); }
-        public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-        public static float Min(float a, float b) { return Math.Min(a, b); }
-        public static float Max(float a, float b) { return Math.Max(a, b); }
         public static float Repeat(float t, float length) { return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length); }
         public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Math.Abs(t - length); }
     }
@@ -125,8 +97,6 @@ namespace UnityEngine
         public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
 
         public static float Range(float min, float max) { return min + (float)generator.NextDouble() * (max - min); }
-
-        public static float value { get { return (float)generator.NextDouble(); } }
     }
 
     public static class Time
@@ -139,7 +109,6 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static int frameCount { get { return Engine.Frame; } }
 
         public static float timeScale { get { return scale; } set { scale = value; } }
 
@@ -165,15 +134,9 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) { return down.Contains(key); }
 
-        public static bool GetKeyUp(KeyCode key) { return false; }
-
         public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 
-        public static bool GetMouseButton(int button) { return button == 0 && (mouseHeld || mouseDown); }
-
         public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
-
-        public static int touchCount { get { return 0; } }
 
         /// <summary>The host's input for the coming frame.</summary>
         public static void PressKey(KeyCode key) { down.Add(key); }
@@ -200,7 +163,6 @@ namespace UnityEngine
     public static class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public sealed class Camera : Behaviour
@@ -214,7 +176,6 @@ namespace UnityEngine
     {
         public static void Log(object message) { Engine.Print("log: " + message); }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Engine.Print("log: " + message); }
         public static void LogError(object message) { Engine.Print("error: " + message); }
         public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Scene.Report(e); }
@@ -225,11 +186,7 @@ namespace UnityEngine
         public static void OpenURL(string url) { Engine.Print("url: " + url); }
 
         public static void Quit() { Engine.Print("quit"); }
-
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
     }
-
-    public enum RuntimePlatform { Android = 11, IPhonePlayer = 8 }
 
     public static class Handheld
     {
@@ -250,10 +207,7 @@ namespace UnityEngine
         public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue) { return prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static void SetFloat(string key, float value) { prefs[key] = value; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
-        public static void DeleteKey(string key) { prefs.Remove(key); }
         public static void DeleteAll() { prefs.Clear(); }
-        public static void Save() { }
     }
 
     public static class JsonUtility
@@ -261,8 +215,6 @@ namespace UnityEngine
         static readonly System.Text.Json.JsonSerializerOptions options = new System.Text.Json.JsonSerializerOptions { IncludeFields = true };
 
         public static T FromJson<T>(string json) { return System.Text.Json.JsonSerializer.Deserialize<T>(json, options); }
-
-        public static string ToJson(object obj) { return System.Text.Json.JsonSerializer.Serialize(obj, obj.GetType(), options); }
     }
 
     /// <summary>The device's Java side: answers the android_id query with a stand-in device id.</summary>
@@ -273,8 +225,6 @@ namespace UnityEngine
         public AndroidJavaObject(string className, params object[] args) { this.className = className; }
 
         public T Call<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
-
-        public void Call(string methodName, params object[] args) { }
 
         public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(methodName, args); }
 
@@ -317,18 +267,9 @@ namespace UnityEngine
     public sealed class SerializeField : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class HideInInspector : Attribute { }
-
-    [AttributeUsage(AttributeTargets.Field)]
     public sealed class RangeAttribute : Attribute
     {
         public RangeAttribute(float min, float max) { }
-    }
-
-    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public sealed class HeaderAttribute : Attribute
-    {
-        public HeaderAttribute(string header) { }
     }
 
     /// <summary>The type of LoginController's gui field.</summary>

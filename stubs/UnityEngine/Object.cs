@@ -35,17 +35,9 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Scene.Instantiate(original, parent); }
 
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return Scene.Instantiate(original, parent); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return Scene.Instantiate(original, null); }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return Scene.Instantiate(original, parent); }
-
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
 
         public static void Destroy(Object obj, float t) { if (obj) Scene.ScheduleDestroy(obj, t); }
-
-        public static void DestroyImmediate(Object obj) { if (obj) Scene.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -66,11 +58,6 @@ namespace UnityEngine
             }
             return null;
         }
-
-        public static T[] FindObjectsOfType<T>() where T : Object
-        {
-            return Scene.AllObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
-        }
     }
 
     public sealed class GameObject : Object
@@ -84,11 +71,6 @@ namespace UnityEngine
         public GameObject() : this("New Game Object") { }
 
         public GameObject(string name) : this(name, true) { }
-
-        public GameObject(string name, params Type[] components) : this(name, true)
-        {
-            foreach (var type in components) AddComponent(type);
-        }
 
         internal GameObject(string name, bool inScene, bool blank = false)
         {
@@ -106,8 +88,6 @@ namespace UnityEngine
         public bool activeSelf { get { return active; } }
 
         public bool activeInHierarchy { get { return !destroyed && active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
-
-        public string tag { get; set; } = "Untagged";
 
         public void SetActive(bool value)
         {
@@ -133,53 +113,25 @@ namespace UnityEngine
 
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
-        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
+        public T GetComponentInChildren<T>()
         {
-            var found = FindInChildren(typeof(T), includeInactive);
+            var found = FindInChildren(typeof(T));
             if (found == null && blank) return GetComponent<T>();
             return (T)(object)found;
         }
 
-        internal Component FindInChildren(Type type, bool includeInactive)
+        Component FindInChildren(Type type)
         {
-            if (!includeInactive && !activeInHierarchy) return null;
+            if (!activeInHierarchy) return null;
             var own = components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed);
             if (own != null) return own;
             foreach (Transform child in transform)
             {
-                var found = child.gameObject.FindInChildren(type, includeInactive);
+                var found = child.gameObject.FindInChildren(type);
                 if (found != null) return found;
             }
             return null;
         }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(list, includeInactive);
-            return list.ToArray();
-        }
-
-        void Collect<T>(List<T> list, bool includeInactive)
-        {
-            if (!includeInactive && !activeInHierarchy) return;
-            list.AddRange(components.OfType<T>());
-            foreach (Transform child in transform) child.gameObject.Collect(list, includeInactive);
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.components.OfType<T>().FirstOrDefault();
-                if (c != null) return c;
-            }
-            return default(T);
-        }
-
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public static GameObject Find(string name)
         {
@@ -224,8 +176,6 @@ namespace UnityEngine
 
         public override string name { get { return gameObjectRef.name; } set { gameObjectRef.name = value; } }
 
-        public string tag { get { return gameObjectRef.tag; } set { gameObjectRef.tag = value; } }
-
         public T GetComponent<T>() { return gameObjectRef.GetComponent<T>(); }
 
         public Component GetComponent(Type type) { return gameObjectRef.GetComponent(type); }
@@ -234,13 +184,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>() { return gameObjectRef.GetComponentInChildren<T>(); }
 
-        public T GetComponentInChildren<T>(bool includeInactive) { return gameObjectRef.GetComponentInChildren<T>(includeInactive); }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectRef.GetComponentsInChildren<T>(includeInactive); }
-
-        public T GetComponentInParent<T>() { return gameObjectRef.GetComponentInParent<T>(); }
-
-        public bool CompareTag(string tag) { return gameObjectRef.CompareTag(tag); }
     }
 
     public class Behaviour : Component
@@ -281,29 +225,6 @@ namespace UnityEngine
             return co;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var method = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-            return StartCoroutine((IEnumerator)method.Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var co in coroutines.Where(c => c.stack.Count > 0 && c.stack.First() == routine).ToList()) StopCoroutine(co);
-        }
-
-        public void StopAllCoroutines() { foreach (var co in coroutines.ToList()) StopCoroutine(co); }
-
-        public void Invoke(string methodName, float time) { StartCoroutine(InvokeLater(methodName, time)); }
-
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Scene.Call(this, methodName);
-        }
-
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -324,6 +245,4 @@ namespace UnityEngine
 
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
 }

@@ -66,7 +66,6 @@ namespace UnityEngine
         static readonly Dictionary<Type, Dictionary<string, MethodInfo>> methods = new Dictionary<Type, Dictionary<string, MethodInfo>>();
         static List<Component> batch;
         internal static string pendingScene;
-        internal static string activeScene = "";
 
         internal static IEnumerable<GameObject> AllObjects()
         {
@@ -399,7 +398,6 @@ namespace UnityEngine
         {
             var go = new GameObject(name, false, source.blank);
             go.active = source.active;
-            go.tag = source.tag;
             if (parent != null) go.transform.SetParent(parent, false);
             bool inScene = parent == null || parent.gameObject.inScene;
             go.inScene = inScene;
@@ -475,7 +473,6 @@ namespace UnityEngine
         {
             foreach (var go in roots.ToList()) if (!go.kept) DestroyNow(go);
             destroys.Clear();
-            activeScene = sceneName;
             Engine.Print("scene: " + sceneName);
             if (Engine.SceneBuilder != null) Guard(() => Engine.SceneBuilder(sceneName));
         }

@@ -12,19 +12,9 @@ namespace UnityEngine
 
         public Vector3 localPosition { get; set; }
 
-        public Vector3 position { get { return localPosition; } set { localPosition = value; } }
-
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 localEulerAngles { get; set; }
-
-        public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
-
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
-
-        public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
-
-        public Vector3 up { get { return Vector3.up; } }
 
         public Transform parent { get { return parentRef; } set { SetParent(value); } }
 
@@ -52,16 +42,6 @@ namespace UnityEngine
             if (was != gameObject.activeInHierarchy) Scene.ActivationChanged(gameObject, !was);
         }
 
-        public void SetAsLastSibling() { if (parentRef != null) { parentRef.children.Remove(this); parentRef.children.Add(this); } }
-
-        public void SetAsFirstSibling() { if (parentRef != null) { parentRef.children.Remove(this); parentRef.children.Insert(0, this); } }
-
-        public void SetSiblingIndex(int index) { if (parentRef != null) { parentRef.children.Remove(this); parentRef.children.Insert(System.Math.Min(index, parentRef.children.Count), this); } }
-
-        public int GetSiblingIndex() { return parentRef == null ? 0 : parentRef.children.IndexOf(this); }
-
-        public void DetachChildren() { foreach (var child in children.ToList()) child.SetParent(null); }
-
         public Transform Find(string path)
         {
             var current = this;
@@ -88,10 +68,6 @@ namespace UnityEngine
         public Vector2 sizeDelta { get; set; } = new Vector2(Screen.width, Screen.height);
 
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-
-        public Vector2 anchorMin { get; set; }
-
-        public Vector2 anchorMax { get; set; }
 
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
     }

@@ -18,8 +18,6 @@ namespace UnityEngine.Events
 
         public void RemoveListener(UnityAction call) { listeners.Remove(call); }
 
-        public void RemoveAllListeners() { listeners.Clear(); }
-
         public void Invoke() { foreach (var call in listeners.ToList()) call(); }
     }
 
@@ -31,8 +29,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
 
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
-
-        public void RemoveAllListeners() { listeners.Clear(); }
 
         public void Invoke(T0 arg0) { foreach (var call in listeners.ToList()) call(arg0); }
     }
@@ -46,8 +42,6 @@ namespace UnityEngine.UI
     {
         public Color color { get; set; } = Color.white;
 
-        public bool raycastTarget { get; set; } = true;
-
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -56,8 +50,6 @@ namespace UnityEngine.UI
         string value = "";
 
         public virtual string text { get { return value; } set { this.value = value ?? ""; } }
-
-        public int fontSize { get; set; } = 14;
     }
 
     public class Image : Graphic
@@ -68,9 +60,6 @@ namespace UnityEngine.UI
 
         Sprite overrideValue;
 
-        public float fillAmount { get; set; } = 1f;
-
-        public bool preserveAspect { get; set; }
     }
 
     public class Selectable : Behaviour
@@ -90,34 +79,18 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-
         string value = "";
 
         public string text
         {
             get { return value; }
-            set
-            {
-                this.value = value ?? "";
-                onValueChanged.Invoke(this.value);
-            }
+            set { this.value = value ?? ""; }
         }
-
-        public SubmitEvent onEndEdit { get; } = new SubmitEvent();
-
-        public OnChangeEvent onValueChanged { get; } = new OnChangeEvent();
     }
 
     public class LayoutGroup : Behaviour { }
 
     public class VerticalLayoutGroup : LayoutGroup { }
-
-    public class HorizontalLayoutGroup : LayoutGroup { }
 
     public class ContentSizeFitter : Behaviour { }
 
@@ -126,11 +99,6 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { UnityEngine.Scene.pendingScene = sceneName; }
@@ -140,7 +108,5 @@ namespace UnityEngine.SceneManagement
             UnityEngine.Scene.pendingScene = sceneName;
             return new AsyncOperation();
         }
-
-        public static Scene GetActiveScene() { return new Scene { name = UnityEngine.Scene.activeScene }; }
     }
 }
