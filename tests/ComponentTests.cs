@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -7,18 +6,13 @@ namespace Tests
     /// <summary>Small components, each added to a running scene with the host's `add`.</summary>
     public class ComponentTests
     {
-        static int Count(string output, string line)
-        {
-            return Regex.Matches(output, Regex.Escape(line)).Count;
-        }
-
         [Fact]
         public void MoneySystemAddsSavesAndShowsTheSum()
         {
             var output = Game.Run("add MoneySystem\nshow MoneySystem\ncall MoneySystem AddMoney 5\nshow MoneySystem\nadd MoneySystem\nshow MoneySystem#1", "Login");
 
             Assert.Contains("MoneyText [Text] text=\"$ 0\"", output);
-            Assert.Equal(2, Count(output, "MoneyText [Text] text=\"$ 5\""));
+            Assert.Equal(2, Game.Count(output, "MoneyText [Text] text=\"$ 5\""));
         }
 
         [Fact]
@@ -38,7 +32,7 @@ click NewBehaviourScript/userButton
 call NewBehaviourScript/userInputText set_text abc
 click NewBehaviourScript/userButton", "Login");
 
-            Assert.Equal(1, Count(output, "error:"));
+            Assert.Equal(1, Game.Count(output, "error:"));
             Assert.Contains("error: FormatException: The input string 'abc'", output);
         }
 
@@ -62,7 +56,7 @@ click NewBehaviourScript/userButton", "Login");
         {
             var output = Game.Run("add Ceking\nwait 14.9\nshow PopUp\nwait 0.2\nshow\nclick PopUp/PopUpContainer/MessagePopUp(Clone)/Ok\nwait 0.1", "Login");
 
-            Assert.Equal(1, Count(output, "Can't Connect To Server"));
+            Assert.Equal(1, Game.Count(output, "Can't Connect To Server"));
             Assert.DoesNotContain("Ceking", output.Substring(output.IndexOf("MessagePopUp")));
             Assert.Contains("scene: MainMenu", output);
         }
@@ -80,7 +74,7 @@ click NewBehaviourScript/userButton", "Login");
         {
             var output = Game.Run("add IklanTes\nwait 0.5\ncall IklanTes onKunjungiButtonClick", "Login");
 
-            Assert.Equal(1, Count(output, "ad: Hike example ad shown"));
+            Assert.Equal(1, Game.Count(output, "ad: Hike example ad shown"));
             Assert.Contains("ad: Hike ad clicked", output);
         }
 
@@ -106,9 +100,9 @@ click NewBehaviourScript/userButton", "Login");
             var answers = new Dictionary<string, string> { { "blog/public/api/user_inbox.json", "{\"status\": \"LOGOUT\"}" } };
             var output = Game.Run("wait 1\ncall World KlikInit\nwait 3\ncall World KlikInit", answers: answers);
 
-            Assert.Equal(1, Count(output, "scene: MainMenu"));
-            Assert.Equal(2, Count(output, "scene: Preloader"));
-            Assert.Equal(2, Count(output, "log: FB Login"));
+            Assert.Equal(1, Game.Count(output, "scene: MainMenu"));
+            Assert.Equal(2, Game.Count(output, "scene: Preloader"));
+            Assert.Equal(2, Game.Count(output, "log: FB Login"));
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -20,6 +21,26 @@ type PopUp/PopUpContainer/LoginForm(Clone)/Password secret
 click PopUp/PopUpContainer/LoginForm(Clone)/Ok
 wait 1
 ";
+
+        /// <summary>Runs the commands after the README's login, from Preloader.</summary>
+        public static string LoggedIn(string commands, Dictionary<string, string> answers = null)
+        {
+            return Run("wait 1\n" + Login + commands, "Preloader", answers);
+        }
+
+        /// <summary>Answers for the game API's endpoints: endpoint, JSON text (or null for none), and so on.</summary>
+        public static Dictionary<string, string> Answers(params string[] endpointAndJson)
+        {
+            var answers = new Dictionary<string, string>();
+            for (int i = 0; i < endpointAndJson.Length; i += 2) answers["blog/public/api/" + endpointAndJson[i] + ".json"] = endpointAndJson[i + 1];
+            return answers;
+        }
+
+        /// <summary>How often the text stands in the output.</summary>
+        public static int Count(this string output, string text)
+        {
+            return Regex.Matches(output, Regex.Escape(text)).Count;
+        }
 
         /// <summary>Runs the commands in a new host process; answers maps a data path (e.g. "blog/public/api/is_this_you.json") to the text that answers it instead, or to null for no answer (404).</summary>
         public static string Run(string commands, string scene = "Preloader", Dictionary<string, string> answers = null)

@@ -26,7 +26,6 @@ wait 2
         const string Swipe = "swipe -600\nswipe -600\n";
         const string Bite = "www: POST http://dev.gameserver.example/blog/public/api/fish ";
 
-        static int Count(string output, string text) { return Regex.Matches(output, Regex.Escape(text)).Count; }
 
         [Fact]
         public void FreeGameCatchesTwoLosesOneAndListsTheCatchInGameResult()
@@ -41,8 +40,8 @@ wait 2
             Assert.Contains("YourWeight [Text] text=\"2.66\"", game);
             Assert.Contains("bait [Text] text=\"0/3\"", game);
             Assert.Contains("fish [Text] text=\"2\"", game);
-            Assert.Equal(3, Count(game, Bite));
-            Assert.Equal(2, Count(game, "send_fish_freeMode FishID=1 -> 200"));
+            Assert.Equal(3, Game.Count(game, Bite));
+            Assert.Equal(2, Game.Count(game, "send_fish_freeMode FishID=1 -> 200"));
             var result = output.After("scene: GameResult");
             Assert.Contains("fishCaught [Text] text=\"Fish Caught: 2\"", result);
             Assert.Contains("score [Text] text=\"8\"", result);
@@ -83,9 +82,9 @@ wait 2
 
             var game = output.After("scene: Game\n");
             Assert.Contains("Message [Text] text=\"Tournament Already Ended\"", game);
-            Assert.Equal(2, Count(game.Substring(0, game.IndexOf("scene: GameResultTournament")), "TimeServer [Text] text=\"00:00\""));
+            Assert.Equal(2, Game.Count(game.Substring(0, game.IndexOf("scene: GameResultTournament")), "TimeServer [Text] text=\"00:00\""));
             Assert.Contains("scene: GameResultTournament", game);
-            Assert.Equal(2, Count(output.After("scene: NewDetailFormFree"), "www: POST http://dev.gameserver.example/blog/public/api/tournament_room_detail"));
+            Assert.Equal(2, Game.Count(output.After("scene: NewDetailFormFree"), "www: POST http://dev.gameserver.example/blog/public/api/tournament_room_detail"));
         }
 
         [Fact]
@@ -94,7 +93,7 @@ wait 2
             var output = Game.Run(FreeMode + "show World/gui/texts/title\nkey Escape\nshow World/gui/quitDialog\ntap\nwait 11\nclick World/gui/quitDialog/Ok");
 
             Assert.Contains("apiv2/web/player/get-free-play player_token=stand-in-token -> 200", output);
-            Assert.Equal(5, Count(output, "apiv2/web/player/get-fish-free-play player_token=stand-in-token&play_token=free-play-1 -> 200"));
+            Assert.Equal(5, Game.Count(output, "apiv2/web/player/get-fish-free-play player_token=stand-in-token&play_token=free-play-1 -> 200"));
             var game = output.After("scene: Game\n");
             Assert.Contains("title [Text] text=\"Free Mode\"", game);
             Assert.Contains("quitDialog [Dialog]", game);
@@ -123,7 +122,7 @@ wait 2
 
             var game = output.After("scene: Game\n");
             Assert.DoesNotContain(Bite, game.Substring(0, game.IndexOf("bait [Text] text=\"3/3\"")));
-            Assert.Equal(3, Count(game, Bite));
+            Assert.Equal(3, Game.Count(game, Bite));
             Assert.Contains("process-fish-free-play player_token=stand-in-token&play_token=free-play-1&fish_token=fish-1&is_caught=0 -> 200", game);
             Assert.Contains("bait [Text] text=\"2/3\"", game);
             Assert.DoesNotContain("fish [Text] text=", game);
@@ -139,8 +138,8 @@ wait 2
             const string Meter = "show World/gui/swipeMeter\n";
             var output = Game.Run(FreeGame + Reel(4) + Meter + "wait 3\n" + Reel(6) + Meter + "swipe -200\nwait 3\n" + Reel(7.5f) + Meter + Swipe + "call World KlikOkSucces\nwait 0.1\nshow World/gui/texts");
 
-            Assert.Equal(3, Count(output, "swipeMeter [SwipeMeter"));
-            Assert.Equal(1, Count(output, "send_fish_freeMode FishID=1 -> 200"));
+            Assert.Equal(3, Game.Count(output, "swipeMeter [SwipeMeter"));
+            Assert.Equal(1, Game.Count(output, "send_fish_freeMode FishID=1 -> 200"));
             Assert.Contains("fishCaught [Text] text=\"Fish Caught: 1\"", output.After("scene: GameResult"));
         }
     }

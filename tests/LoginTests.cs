@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace Tests
@@ -12,10 +11,6 @@ namespace Tests
         const string Api = "blog/public/api/";
 
         static string LogIn(string email) => "wait 1\ncall World OnNormalLoginClicked\ntype " + Form + "Email " + email + "\ntype " + Form + "Password secret\nclick " + Form + "Ok\nwait 1\n";
-
-        static int Count(string output, string text) => Regex.Matches(output, Regex.Escape(text)).Count;
-
-        static Dictionary<string, string> Answer(string path, string json) => new Dictionary<string, string> { { Api + path, json } };
 
         [Fact]
         public void PreloaderKeepsThePushIdAndOpensLogin()
@@ -55,7 +50,7 @@ namespace Tests
         [Fact]
         public void LoginRequestThatFailsShowsTryAgainLater()
         {
-            var output = Game.Run(LogIn("player@example.com") + "show World/Info", answers: Answer("login2.json", null));
+            var output = Game.Run(LogIn("player@example.com") + "show World/Info", answers: Game.Answers("login2", null));
 
             Assert.Contains("-> 404 Not Found", output);
             Assert.Contains("text=\"FAIL. TRY AGAIN LATER\"", output);
@@ -77,7 +72,7 @@ namespace Tests
             Assert.Contains(shown, output);
             Assert.Contains(after, output);
             Assert.DoesNotContain("scene: MainMenu", output);
-            Assert.Equal(email == "again@example.com" ? 2 : 1, Count(output, "www: POST http://dev.gameserver.example/blog/public/api/login2"));
+            Assert.Equal(email == "again@example.com" ? 2 : 1, Game.Count(output, "www: POST http://dev.gameserver.example/blog/public/api/login2"));
         }
 
         [Fact]
@@ -85,7 +80,7 @@ namespace Tests
         {
             var output = Game.Run(LogIn("player@example.com") + "show World/ReVerifikasi\ntype World/ReEmail not-an-address\nwait 0.1\nshow World/verifyButton\n"
                 + "type World/ReEmail new@example.com\nwait 0.1\nshow World/verifyButton\ncall World SendReVerifikasi\nwait 1\nshow World/Info",
-                answers: Answer("login2.json", "{\"status\": \"Verifikasi\", \"msg\": \"Verify your email\", \"data\": {\"name\": \"Angler\", \"phone\": \"0812\"}}"));
+                answers: Game.Answers("login2", "{\"status\": \"Verifikasi\", \"msg\": \"Verify your email\", \"data\": {\"name\": \"Angler\", \"phone\": \"0812\"}}"));
 
             Assert.Contains("update_photo_old email_old=player@example.com", output);
             Assert.Contains("ReVerifikasi\nverifyButton [Button] (not interactable)\nverifyButton [Button]\n", output);
@@ -98,7 +93,7 @@ namespace Tests
         public void FromOldAnswerFillsTheRegistrationForm()
         {
             var output = Game.Run(LogIn("player@example.com") + "show " + Reg.TrimEnd('/'),
-                answers: Answer("login2.json", "{\"status\": \"Failed\", \"code\": \"FromOld\", \"msg\": \"Register again\", \"dataOld\": {\"email_old\": \"old@example.com\", \"name\": \"Oldie\", \"phone\": \"0812\"}}"));
+                answers: Game.Answers("login2", "{\"status\": \"Failed\", \"code\": \"FromOld\", \"msg\": \"Register again\", \"dataOld\": {\"email_old\": \"old@example.com\", \"name\": \"Oldie\", \"phone\": \"0812\"}}"));
 
             Assert.Contains("Email [InputField] input=\"old@example.com\"\n  Name [InputField] input=\"Oldie\"\n  Phone [InputField] input=\"0812\"", output);
         }
@@ -121,7 +116,7 @@ namespace Tests
         public void RegistrationKeepsTheNameRuleAndShowsARefusal(string name, string shown)
         {
             var output = Game.Run("wait 1\ncall World OnNormalLoginClicked\nclick " + Form + "Create\ntype " + Reg + "Name " + name + "\nclick " + Reg + "Ok\nwait 1\nshow World/Info",
-                answers: Answer("register.json", "{\"status\": \"Failed\", \"msg\": \"Taken\"}"));
+                answers: Game.Answers("register", "{\"status\": \"Failed\", \"msg\": \"Taken\"}"));
 
             Assert.Contains(shown, output);
             Assert.Equal(name == "Ang", output.Contains("server: blog/public/api/register "));
@@ -144,8 +139,8 @@ namespace Tests
 
             Assert.Contains("register_via_fb fbid=100000000000001 email=fisher@example.com", output);
             Assert.Contains("login2 email=player@example.com password=100000000000001", output);
-            Assert.Equal(2, Count(output, "www: POST http://dev.gameserver.example/blog/public/api/register_via_fb"));
-            Assert.Equal(2, Count(output, "scene: MainMenu"));
+            Assert.Equal(2, Game.Count(output, "www: POST http://dev.gameserver.example/blog/public/api/register_via_fb"));
+            Assert.Equal(2, Game.Count(output, "scene: MainMenu"));
         }
 
         [Fact]
@@ -153,11 +148,11 @@ namespace Tests
         {
             // DealName names the behaviour's object after the profile's first name, so World is then "Fisher".
             var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nshow Fisher/UpdateUsername\ntype Fisher/nameInput Al\ncall Fisher updateEmailVoid\nshow Fisher/Info\n"
-                + "type Fisher/nameInput Fishy\ncall Fisher updateEmailVoid\nwait 1.5", answers: Answer("register_via_fb.json", "{\"status\": \"Register\"}"));
+                + "type Fisher/nameInput Fishy\ncall Fisher updateEmailVoid\nwait 1.5", answers: Game.Answers("register_via_fb", "{\"status\": \"Register\"}"));
 
             Assert.Contains("UpdateUsername\n", output);
             Assert.Contains("text=\"USER NAME MIN 3 DAN MAX 8 KARAKTER\"", output);
-            Assert.Equal(1, Count(output, "server: blog/public/api/update_via_fb"));
+            Assert.Equal(1, Game.Count(output, "server: blog/public/api/update_via_fb"));
             Assert.Contains("tukarpoin_register email=fisher@example.com password=100000000000001 name=Fishy", output);
             Assert.Contains("scene: MainMenu", output);
         }
@@ -167,7 +162,7 @@ namespace Tests
         {
             var email = "PopUp/PopUpContainer/EnterEmailForm(Clone)/";
             var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nclick " + email + "Ok\nwait 0.1\ntype " + email + "Email typed@example.com\nclick " + email + "Ok\nwait 1",
-                answers: Answer("register_via_fb.json", "{\"status\": \"Success\", \"data\": {\"email\": \"\", \"name\": \"Angler\", \"phone\": \"\"}}"));
+                answers: Game.Answers("register_via_fb", "{\"status\": \"Success\", \"data\": {\"email\": \"\", \"name\": \"Angler\", \"phone\": \"\"}}"));
 
             Assert.DoesNotContain("error:", output);
             Assert.Contains("tukarpoin_register email=typed@example.com password=100000000000001 name=Angler username=Angler phone_number=0", output);
@@ -177,7 +172,7 @@ namespace Tests
         [Fact]
         public void FacebookSuccess2ShowsTheMessage()
         {
-            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nshow Fisher/Info", answers: Answer("register_via_fb.json", "{\"status\": \"Success2\", \"msg\": \"Linked\"}"));
+            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nshow Fisher/Info", answers: Game.Answers("register_via_fb", "{\"status\": \"Success2\", \"msg\": \"Linked\"}"));
 
             Assert.Contains("Info [Text, Animator] text=\"Linked\"", output);
             Assert.DoesNotContain("login2", output);
@@ -199,7 +194,7 @@ namespace Tests
         {
             var output = Game.Run("wait 1\ncall World OnNormalLoginClicked\nclick " + Form + "Cancel\nwait 0.1\nkey Escape");
 
-            Assert.Equal(2, Count(output, "scene: Login"));
+            Assert.Equal(2, Game.Count(output, "scene: Login"));
             Assert.EndsWith("quit\nquit\n", output);
         }
     }

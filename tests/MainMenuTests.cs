@@ -7,19 +7,8 @@ namespace Tests
     /// <summary>Main menu, settings, inbox and forced logout (issue 6), after the README's login.</summary>
     public class MainMenuTests
     {
-        const string Api = "blog/public/api/";
         const string LogoutAnswer = "{\"status\": \"LOGOUT\"}";
         const string Row = "World/ContentView/prefabMessage(Clone)";
-
-        static string LoggedIn(string commands, Dictionary<string, string> answers = null)
-        {
-            return Game.Run("wait 1\n" + Game.Login + commands, "Preloader", answers);
-        }
-
-        static Dictionary<string, string> Answer(string endpoint, string json)
-        {
-            return new Dictionary<string, string> { { Api + endpoint + ".json", json } };
-        }
 
         static int Count(string text, string pattern)
         {
@@ -36,7 +25,7 @@ namespace Tests
         [Fact]
         public void StartShowsThePlayerAndPostsGenerateSeason()
         {
-            var menu = LoggedIn("show World").After("scene: MainMenu");
+            var menu = Game.LoggedIn("show World").After("scene: MainMenu");
 
             Assert.Contains("generateSeason email=player@example.com", menu);
             Assert.Contains("versionTxt [Text] text=\"Version 1.52\"", menu);
@@ -65,7 +54,7 @@ namespace Tests
             var commands = "";
             foreach (var button in new[] { "gacha", "loyalty", "collections", "tournament", "buyGems", "freeMode" })
                 commands += "click World/gui/buttons/" + button + "\nwait 0.1\nload MainMenu\nwait 0.1\n";
-            var output = LoggedIn(commands + "call World OpenInbox\nwait 0.1");
+            var output = Game.LoggedIn(commands + "call World OpenInbox\nwait 0.1");
 
             Assert.Matches("scene: Gacha[^$]*scene: Point[^$]*scene: Collection[^$]*scene: TournamentList[^$]*scene: GemShop[^$]*scene: Game\n[^$]*scene: UserInbox", output);
         }
@@ -73,7 +62,7 @@ namespace Tests
         [Fact]
         public void SettingsLogoutClearsPrefsAndGoesToPreloader()
         {
-            var output = LoggedIn("click World/gui/buttons/settings\nclick PopUp/PopUpContainer/SettingsPopUp(Clone)/Logout\nwait 2");
+            var output = Game.LoggedIn("click World/gui/buttons/settings\nclick PopUp/PopUpContainer/SettingsPopUp(Clone)/Logout\nwait 2");
 
             AssertLoggedOut(output);
         }
@@ -81,7 +70,7 @@ namespace Tests
         [Fact]
         public void ButtonPotoOpensThePickerAndInfoPanelOpensAndCloses()
         {
-            var menu = LoggedIn("call World ButtonPoto\ncall World onOpenInfo\nshow World/info\ncall World onCloseInfo\nshow World/info").After("scene: MainMenu");
+            var menu = Game.LoggedIn("call World ButtonPoto\ncall World onOpenInfo\nshow World/info\ncall World onCloseInfo\nshow World/info").After("scene: MainMenu");
 
             Assert.Contains("picker: BrowseImage", menu);
             Assert.Matches("(?m)^info\ninfo \\(inactive\\)\n", menu);
@@ -90,7 +79,7 @@ namespace Tests
         [Fact]
         public void TutupTutHidesTheTutorialForTheNextVisitToo()
         {
-            var output = LoggedIn("show World/tut\ncall World TutupTut\nload MainMenu\nwait 0.1\nshow World/tut");
+            var output = Game.LoggedIn("show World/tut\ncall World TutupTut\nload MainMenu\nwait 0.1\nshow World/tut");
 
             Assert.Matches("(?m)^tut\n", output);
             Assert.Matches("(?m)^tut \\(inactive\\)", output.After("scene: MainMenu"));
@@ -99,7 +88,7 @@ namespace Tests
         [Fact]
         public void EscapeOpensQuitPopUpWhoseOkQuits()
         {
-            var menu = LoggedIn("key Escape\nwait 0.1\nclick PopUp/PopUpContainer/QuitPopUp(Clone)/Ok").After("scene: MainMenu");
+            var menu = Game.LoggedIn("key Escape\nwait 0.1\nclick PopUp/PopUpContainer/QuitPopUp(Clone)/Ok").After("scene: MainMenu");
 
             Assert.Equal(2, Count(menu, "^quit$"));
         }
@@ -109,7 +98,7 @@ namespace Tests
         [InlineData("{\"status\": \"Success\", \"data\": []}", "totalInbox (inactive)")]
         public void InboxButtonShowsTheBadgeOnlyWithMessages(string inbox, string badge)
         {
-            var menu = LoggedIn("show InboxButton", inbox == null ? null : Answer("user_inbox", inbox)).After("scene: MainMenu");
+            var menu = Game.LoggedIn("show InboxButton", inbox == null ? null : Game.Answers("user_inbox", inbox)).After("scene: MainMenu");
 
             Assert.Contains(badge, menu);
             if (inbox == null) Assert.Contains("totalInboxTxt [Text] text=\"2\"", menu);
@@ -118,7 +107,7 @@ namespace Tests
         [Fact]
         public void InboxButtonHidesItselfWhenItsRequestFails()
         {
-            var menu = LoggedIn("show InboxButton", Answer("user_inbox", null)).After("scene: MainMenu");
+            var menu = Game.LoggedIn("show InboxButton", Game.Answers("user_inbox", null)).After("scene: MainMenu");
 
             Assert.Contains("InboxButton (inactive)", menu);
         }
@@ -126,7 +115,7 @@ namespace Tests
         [Fact]
         public void LogoutAppsChecksEveryFiveSeconds()
         {
-            var menu = LoggedIn("wait 10").After("scene: MainMenu");
+            var menu = Game.LoggedIn("wait 10").After("scene: MainMenu");
 
             Assert.Equal(3, Count(menu, "^server: blog/public/api/is_this_you"));
         }
@@ -136,14 +125,14 @@ namespace Tests
         [InlineData("user_inbox")]
         public void ALogoutAnswerForcesLogout(string endpoint)
         {
-            AssertLoggedOut(LoggedIn("wait 1", Answer(endpoint, LogoutAnswer)));
+            AssertLoggedOut(Game.LoggedIn("wait 1", Game.Answers(endpoint, LogoutAnswer)));
         }
 
         [Fact]
         public void ForcedLogoutSignsOutOfFacebook()
         {
             // Signed in by Facebook; after the forced logout a new Facebook sign-in must ask to log in again.
-            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\ncall World KlikInit\nwait 0.1", "Preloader", Answer("is_this_you", LogoutAnswer));
+            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\ncall World KlikInit\nwait 0.1", "Preloader", Game.Answers("is_this_you", LogoutAnswer));
 
             Assert.Equal(2, Count(output, "^log: FB Login"));
         }
@@ -151,7 +140,7 @@ namespace Tests
         [Fact]
         public void CekingMainMenuHidesSliderAndWarningAfter15Seconds()
         {
-            var menu = LoggedIn("wait 13\nshow Slider\nwait 2\nshow Slider\nshow WarningPopUp30min\nclick World/gui/buttons/gacha\nwait 0.1").After("scene: MainMenu");
+            var menu = Game.LoggedIn("wait 13\nshow Slider\nwait 2\nshow Slider\nshow WarningPopUp30min\nclick World/gui/buttons/gacha\nwait 0.1").After("scene: MainMenu");
 
             Assert.Matches("(?m)^Slider\n[^$]*^Slider \\(inactive\\)", menu);
             Assert.Contains("WarningPopUp30min (inactive)", menu);
@@ -161,7 +150,7 @@ namespace Tests
         [Fact]
         public void InboxListsTheMessagesAndAClaimRebuildsTheListAndTheBalance()
         {
-            var output = LoggedIn("call World OpenInbox\nwait 0.2\nshow World/ContentView\ncall " + Row + "#0 OnClick\nwait 0.2\nshow World/ContentView\nload MainMenu\nwait 0.1\nshow World/gui/texts");
+            var output = Game.LoggedIn("call World OpenInbox\nwait 0.2\nshow World/ContentView\ncall " + Row + "#0 OnClick\nwait 0.2\nshow World/ContentView\nload MainMenu\nwait 0.1\nshow World/gui/texts");
             var inbox = output.After("scene: UserInbox");
 
             Assert.Matches("ListingMessage \\[Text\\] text=\"Welcome bonus\"\n *ListingBonus \\[Text\\] text=\"10\"[^$]*Weekly reward\"\n *ListingBonus \\[Text\\] text=\"100\"", inbox);
@@ -175,8 +164,8 @@ namespace Tests
         [Fact]
         public void InboxRowShowsGemBeforePointsAndNoPanelWithoutBonus()
         {
-            var inbox = Answer("user_inbox", "{\"status\": \"Success\", \"data\": [{\"id\": \"3\", \"Message\": \"Both\", \"GEM\": \"5\", \"POIN\": \"9\"}, {\"id\": \"4\", \"Message\": \"None\", \"GEM\": \"0\", \"POIN\": \"0\"}]}");
-            var output = LoggedIn("call World OpenInbox\nwait 0.2\nshow World/ContentView", inbox).After("scene: UserInbox");
+            var inbox = Game.Answers("user_inbox", "{\"status\": \"Success\", \"data\": [{\"id\": \"3\", \"Message\": \"Both\", \"GEM\": \"5\", \"POIN\": \"9\"}, {\"id\": \"4\", \"Message\": \"None\", \"GEM\": \"0\", \"POIN\": \"0\"}]}");
+            var output = Game.LoggedIn("call World OpenInbox\nwait 0.2\nshow World/ContentView", inbox).After("scene: UserInbox");
 
             Assert.Matches("Gem\n *Poin \\(inactive\\)\n *BonusPanel\n *ListingMessage \\[Text\\] text=\"Both\"\n *ListingBonus \\[Text\\] text=\"5\"", output);
             Assert.Matches("BonusPanel \\(inactive\\)\n *ListingMessage \\[Text\\] text=\"None\"", output);
@@ -187,7 +176,7 @@ namespace Tests
         [InlineData("key Escape")]
         public void BackAndEscapeReturnToTheMainMenuAndTheInboxWorksAgain(string back)
         {
-            var inbox = LoggedIn("call World OpenInbox\nwait 0.2\n" + back + "\nwait 0.1\ncall World OpenInbox\nwait 0.2\ncall " + Row + "#1 OnClick\nwait 0.2").After("scene: MainMenu");
+            var inbox = Game.LoggedIn("call World OpenInbox\nwait 0.2\n" + back + "\nwait 0.1\ncall World OpenInbox\nwait 0.2\ncall " + Row + "#1 OnClick\nwait 0.2").After("scene: MainMenu");
 
             Assert.Contains("scene: UserInbox", inbox);
             Assert.Contains("id=2 -> blog/public/api/claim_inbox/2.json", inbox);
@@ -198,7 +187,7 @@ namespace Tests
         [InlineData("claim_inbox", "call World OpenInbox\nwait 0.2\ncall " + Row + "#0 OnClick\n")]
         public void ALogoutAnswerInTheInboxForcesLogout(string endpoint, string commands)
         {
-            var output = LoggedIn(commands + "wait 0.2", Answer(endpoint, LogoutAnswer));
+            var output = Game.LoggedIn(commands + "wait 0.2", Game.Answers(endpoint, LogoutAnswer));
 
             Assert.Contains("scene: Preloader", output.After("scene: UserInbox"));
         }

@@ -15,22 +15,10 @@ namespace Tests
         const string Entry = "World/gui/Content/PointListEntry(Clone)";
         const string Confirm = "click PopUp/PopUpContainer/ConfirmationPopup(Clone)/Ok\n";
 
-        static string LoggedIn(string commands, Dictionary<string, string> answers = null)
-        {
-            return Game.Run("wait 1\n" + Game.Login + commands, "Preloader", answers);
-        }
-
-        static Dictionary<string, string> Answers(params string[] pairs)
-        {
-            var answers = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2) answers[Api + pairs[i] + ".json"] = pairs[i + 1];
-            return answers;
-        }
-
         [Fact]
         public void ShopListsFivePacksAndAnUnpaidPurchaseCreditsNothing()
         {
-            var shop = LoggedIn("click World/gui/buttons/buyGems\nwait 0.3\nshow World\nclick World/Listing[0]/Buy\nwait 0.3\nshow PopUp\nkey Escape\nwait 0.3\nshow World/gui/texts/gems").After("scene: GemShop");
+            var shop = Game.LoggedIn("click World/gui/buttons/buyGems\nwait 0.3\nshow World\nclick World/Listing[0]/Buy\nwait 0.3\nshow PopUp\nkey Escape\nwait 0.3\nshow World/gui/texts/gems").After("scene: GemShop");
 
             Assert.Contains("ShopButton (inactive)", shop);
             Assert.Contains("Listing[0] [GemListing]\n    Buy [Button]\n    Icon [Image] sprite=Icon\n    Name [Text] text=\"10 GEMS\"\n    Price [Text] text=\"IDR 15.000\"", shop);
@@ -42,7 +30,7 @@ namespace Tests
         [Fact]
         public void ShopLogoutAnswerForcesLogout()
         {
-            var output = LoggedIn("click World/gui/buttons/buyGems\nwait 0.3", Answers("gem_shop", "{\"status\": \"LOGOUT\"}"));
+            var output = Game.LoggedIn("click World/gui/buttons/buyGems\nwait 0.3", Game.Answers("gem_shop", "{\"status\": \"LOGOUT\"}"));
 
             Assert.Contains("scene: Preloader", output.After("scene: GemShop"));
         }
@@ -95,8 +83,8 @@ namespace Tests
         {
             var counts = new[] { 5, 50, 10, 100, 20, 200, 50, 500 };
             var items = string.Join(",", counts.Select((c, i) => "{\"id\": \"" + (i + 1) + "\", \"count\": \"" + c + "\", \"type\": \"" + (i % 2 + 1) + "\", \"persen\": \"" + (i == k ? 100 : 0) + "\"}"));
-            var gacha = LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nclick World/gui/FreeSpin\nclick World/gui/HeaderPanel/BackButton\nwait 1.2\nshow World/Header\nshow PopUp\nclick PopUp/PopUpContainer/CongratPopUp(Clone)/Close\nwait 0.2\nshow World/gui/FreeSpin",
-                Answers("gatcha_item", "{\"status\": \"Success\", \"count\": \"8\", \"data\": [" + items + "]}")).After("scene: Gacha");
+            var gacha = Game.LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nclick World/gui/FreeSpin\nclick World/gui/HeaderPanel/BackButton\nwait 1.2\nshow World/Header\nshow PopUp\nclick PopUp/PopUpContainer/CongratPopUp(Clone)/Close\nwait 0.2\nshow World/gui/FreeSpin",
+                Game.Answers("gatcha_item", "{\"status\": \"Success\", \"count\": \"8\", \"data\": [" + items + "]}")).After("scene: Gacha");
 
             Assert.Contains("error: button not active or not interactable: World/gui/HeaderPanel/BackButton", gacha);
             Assert.Contains("server: " + Api + "gatcha_daily_send GatchaItemID=" + id + " ", gacha);
@@ -109,8 +97,8 @@ namespace Tests
         [Fact]
         public void UsedDailySpinLetsTheGemSpinShowItsCostSpinAndPay()
         {
-            var gacha = LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nshow World/gui\nshow World/countRewardSpin[1]\nshow World/Gem[1]\nshow World/LoyaltyPoin[1]\nclick World/gui/GemsSpin\nclick World/GatchaWarning/Cancel\nshow World/GatchaWarning\nclick World/gui/GemsSpin\nclick World/GatchaWarning/Quit\nwait 1.2\nshow World/Header\nshow PopUp",
-                Answers("gatcha_daily", "{\"status\": \"Success\", \"data\": \"true\"}")).After("scene: Gacha");
+            var gacha = Game.LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nshow World/gui\nshow World/countRewardSpin[1]\nshow World/Gem[1]\nshow World/LoyaltyPoin[1]\nclick World/gui/GemsSpin\nclick World/GatchaWarning/Cancel\nshow World/GatchaWarning\nclick World/gui/GemsSpin\nclick World/GatchaWarning/Quit\nwait 1.2\nshow World/Header\nshow PopUp",
+                Game.Answers("gatcha_daily", "{\"status\": \"Success\", \"data\": \"true\"}")).After("scene: Gacha");
 
             Assert.Contains("FreeSpin [Button] (not interactable)", gacha);
             Assert.Contains("GemsSpin [Button, Text] text=\"10 Gem\"\n", gacha);
@@ -125,8 +113,8 @@ namespace Tests
         [Fact]
         public void GemSpinWithTooFewGemsDoesNothing()
         {
-            var gacha = LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nshow World/gui/GemsSpin\nclick World/GatchaWarning/Quit\nwait 1.2\nshow PopUp",
-                Answers("gatcha_daily", "{\"status\": \"Success\", \"data\": \"true\"}", "gatcha_gem", "{\"status\": \"Success\", \"data\": \"100\"}")).After("scene: Gacha");
+            var gacha = Game.LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nshow World/gui/GemsSpin\nclick World/GatchaWarning/Quit\nwait 1.2\nshow PopUp",
+                Game.Answers("gatcha_daily", "{\"status\": \"Success\", \"data\": \"true\"}", "gatcha_gem", "{\"status\": \"Success\", \"data\": \"100\"}")).After("scene: Gacha");
 
             Assert.Contains("GemsSpin [Button, Text] text=\"100 Gem\" (not interactable)", gacha);
             Assert.DoesNotContain("gatcha_gem_send", gacha);
@@ -136,7 +124,7 @@ namespace Tests
         [Fact]
         public void AffordableProductIsExchangedAndTheOtherRefused()
         {
-            var point = LoggedIn("click World/gui/buttons/loyalty\nwait 0.2\nshow World/gui/Content\nshow World/loading\nclick " + Entry + "#0/Enter\nshow PopUp\n" + Confirm + "wait 0.2\nshow World/info\ncall World CloseInfo\n" +
+            var point = Game.LoggedIn("click World/gui/buttons/loyalty\nwait 0.2\nshow World/gui/Content\nshow World/loading\nclick " + Entry + "#0/Enter\nshow PopUp\n" + Confirm + "wait 0.2\nshow World/info\ncall World CloseInfo\n" +
                 "click " + Entry + "#1/Enter\nwait 0.1\nshow World/info\ncall World CloseInfo\nkey Escape\nwait 0.2\nshow World/gui/texts/loyalty").After("scene: Point");
 
             Assert.Contains("PointTitle [Text] text=\"Pulsa 10.000\"\n    PointCoin [Text] text=\"500\"\n    Banner [Image] sprite=pulsa.png", point);
@@ -154,7 +142,7 @@ namespace Tests
         [Fact]
         public void TransferWithinTheBalanceSucceedsAndALargerOneIsRefused()
         {
-            var point = LoggedIn("click World/gui/buttons/loyalty\nwait 0.2\ntype World/jumlahTF 1001\ncall World Transfer\nshow PopUp\n" +
+            var point = Game.LoggedIn("click World/gui/buttons/loyalty\nwait 0.2\ntype World/jumlahTF 1001\ncall World Transfer\nshow PopUp\n" +
                 "type World/jumlahTF 300\ncall World Transfer\nshow PopUp\n" + Confirm + "wait 0.2\nshow World/TFText").After("scene: Point");
 
             Assert.Contains("Message [Text] text=\"<color=#ff0000>Error</color> - Poin tidak mencukupi\"", point);
@@ -167,9 +155,9 @@ namespace Tests
         [Fact]
         public void RefusedExchangeAndTransferShowTransaksiGagal()
         {
-            var point = LoggedIn("click World/gui/buttons/loyalty\nwait 0.2\nclick " + Entry + "#0/Enter\n" + Confirm + "wait 0.2\nshow World/info\ncall World CloseInfo\n" +
+            var point = Game.LoggedIn("click World/gui/buttons/loyalty\nwait 0.2\nclick " + Entry + "#0/Enter\n" + Confirm + "wait 0.2\nshow World/info\ncall World CloseInfo\n" +
                 "type World/jumlahTF 300\ncall World Transfer\n" + Confirm + "wait 0.2\nshow World/TFText",
-                Answers("tp_transaction", "{\"status\": \"0\"}", "tp_redeem", "{\"status\": \"0\"}")).After("scene: Point");
+                Game.Answers("tp_transaction", "{\"status\": \"0\"}", "tp_redeem", "{\"status\": \"0\"}")).After("scene: Point");
 
             Assert.Contains("Info [Text] text=\"Transaksi Gagal\"", point);
             Assert.Contains("TFText [Text] text=\"Transaksi Gagal\"", point);
@@ -180,7 +168,7 @@ namespace Tests
         [Fact]
         public void CollectionLoadsThePlayersCatchesBeforeItListsTheFish()
         {
-            var collection = LoggedIn("click World/gui/buttons/collections\nwait 0.3\nshow World/gui/Content\nclick World/gui/HeaderPanel/BackButton\nwait 0.1").After("scene: Collection");
+            var collection = Game.LoggedIn("click World/gui/buttons/collections\nwait 0.3\nshow World/gui/Content\nclick World/gui/HeaderPanel/BackButton\nwait 0.1").After("scene: Collection");
 
             int catches = collection.IndexOf("server: jackpot-fishing/apiv2/web/player/get-fish-collection player_token=stand-in-token ");
             Assert.InRange(catches, 0, collection.IndexOf("server: " + Api + "fish_collection ") - 1);
@@ -192,7 +180,7 @@ namespace Tests
         [Fact]
         public void CollectionThatCannotReachTheServerSaysSo()
         {
-            var collection = LoggedIn("click World/gui/buttons/collections\nwait 0.3\nshow PopUp", Answers("fish_collection", null)).After("scene: Collection");
+            var collection = Game.LoggedIn("click World/gui/buttons/collections\nwait 0.3\nshow PopUp", Game.Answers("fish_collection", null)).After("scene: Collection");
 
             Assert.Contains("Can't Connect To Server", collection);
         }
@@ -200,7 +188,7 @@ namespace Tests
         [Fact]
         public void LoyaltyListsNothingAndGoesBackByButtonAndEscape()
         {
-            var output = LoggedIn("load Loyalty\nshow World/gui/Content\nclick World/gui/HeaderPanel/BackButton\nwait 0.1\nload Loyalty\nkey Escape\nwait 0.1");
+            var output = Game.LoggedIn("load Loyalty\nshow World/gui/Content\nclick World/gui/HeaderPanel/BackButton\nwait 0.1\nload Loyalty\nkey Escape\nwait 0.1");
             var loyalty = output.Substring(output.IndexOf("scene: Loyalty"));
 
             Assert.StartsWith("scene: Loyalty\nContent\nscene: MainMenu\n", loyalty);

@@ -18,13 +18,6 @@ namespace Tests
 
         static string Scenes(string output) => string.Join(" ", output.Split('\n').Where(l => l.StartsWith("scene: ")).Select(l => l.Substring(7)));
 
-        static Dictionary<string, string> Api(params string[] pathAndJson)
-        {
-            var answers = new Dictionary<string, string>();
-            for (int i = 0; i < pathAndJson.Length; i += 2) answers["blog/public/api/" + pathAndJson[i] + ".json"] = pathAndJson[i + 1];
-            return answers;
-        }
-
         static string Detail(string note, string register, string gems) =>
             $$"""{"data": {"time_end": "39600", "gem_required": "{{gems}}", "register": "{{register}}", "catatan": "{{note}}", "count_champion": "0"} }""";
 
@@ -49,7 +42,7 @@ namespace Tests
         [Fact]
         public void MonthsPageAcrossTheYearAndTheTodayCursorShowsOnlyInTheCurrentMonth()
         {
-            var output = Game.Run(List + "call World Next\nwait 1\nshow World/TextMonth\nshow World/CursorParent/Cursor[5]\ncall World Previous\nwait 1\nshow World", answers: Api(
+            var output = Game.Run(List + "call World Next\nwait 1\nshow World/TextMonth\nshow World/CursorParent/Cursor[5]\ncall World Previous\nwait 1\nshow World", answers: Game.Answers(
                 "tournament_room_month", Month(12, 2024), "tournament_room_month/1", Month(1, 2025), "tournament_room_month/12", Month(12, 2024)));
 
             Assert.Contains("TextMonth [Text] text=\"January, 2025\"\nCursor[5] (inactive)\n", output.After("Month=1 Year=2025"));
@@ -63,7 +56,7 @@ namespace Tests
         [InlineData("32", "kalender_31")]
         public void DayCountPicksTheCalendarPicture(string days, string picture)
         {
-            var output = Game.Run(List + "show World/kalender", answers: Api("tournament_room_month", Month(3, 2024, days)));
+            var output = Game.Run(List + "show World/kalender", answers: Game.Answers("tournament_room_month", Month(3, 2024, days)));
 
             Assert.Equal("kalender [Image] sprite=" + picture, Line(output, "kalender"));
         }
@@ -83,7 +76,7 @@ namespace Tests
         [Fact]
         public void LogoutStatusForcesLogout()
         {
-            var output = Game.Run(List, answers: Api("tournament", """{"status": "LOGOUT"}"""));
+            var output = Game.Run(List, answers: Game.Answers("tournament", """{"status": "LOGOUT"}"""));
 
             Assert.Contains("TournamentList Preloader", Scenes(output));
             Assert.DoesNotContain("tournament_room_month", output);
@@ -118,7 +111,7 @@ namespace Tests
         [Fact]
         public void RoomListThatCannotReachTheServerShowsTheErrorWhoseOkClosesIt()
         {
-            var output = Game.Run(List + "click World/gui/Content/Gem Cup/Enter\nwait 1\nshow PopUp\nclick PopUp/PopUpContainer/MessagePopUp(Clone)/Ok\nwait 0.1\nshow PopUp", answers: Api("tournament_room", null));
+            var output = Game.Run(List + "click World/gui/Content/Gem Cup/Enter\nwait 1\nshow PopUp\nclick PopUp/PopUpContainer/MessagePopUp(Clone)/Ok\nwait 0.1\nshow PopUp", answers: Game.Answers("tournament_room", null));
 
             Assert.Contains("MessagePopUp(Clone)", output.After("scene: TournamentRoomList"));
             Assert.EndsWith("PopUp [Canvas]\n  PopUpContainer\nquit\n", output);
@@ -133,7 +126,7 @@ namespace Tests
         [InlineData("Belum Dimulai", "1", "20", "Belum Dimulai", "Sudah Register", false)]
         public void EnterFollowsTheRoomRegistrationAndGems(string note, string register, string gems, string info, string registered, bool enter)
         {
-            var output = Game.Run(Room() + "show World", answers: Api("tournament_room_detail", Detail(note, register, gems)));
+            var output = Game.Run(Room() + "show World", answers: Game.Answers("tournament_room_detail", Detail(note, register, gems)));
 
             Assert.Equal($"InfoRoom [Text] text=\"{info}\"", Line(output, "InfoRoom"));
             Assert.Equal($"InfoRegister [Text] text=\"{registered}\"", Line(output, "InfoRegister"));
@@ -147,7 +140,7 @@ namespace Tests
         [InlineData("Gem Cup", "0", "fail", "Berlangsung", "Room Penuh", "")]
         public void RegisterAnswerLeadsOn(string tournament, string register, string status, string up, string message, string next)
         {
-            var output = Game.Run(Room(tournament) + "call World OnEnter\n" + (register == "0" ? "call World OnRegisterOnCondition\n" : "") + "wait 1\nshow PopUp", answers: Api(
+            var output = Game.Run(Room(tournament) + "call World OnEnter\n" + (register == "0" ? "call World OnRegisterOnCondition\n" : "") + "wait 1\nshow PopUp", answers: Game.Answers(
                 "tournament_room_detail", Detail("Sedang Berlangsung", register, "20"),
                 "tournament_room_register", $$"""{"data": {"status": "{{status}}", "up": "{{up}}", "message": "{{message}}"}, "data_player": {"UserID": "7", "GEM": "30", "POIN": "1000"} }"""));
 
@@ -191,7 +184,7 @@ namespace Tests
         public void OlderDetailsEnterFollowsTheClock(string tournament, string time, string enter, string next)
         {
             var output = Game.Run(Room(tournament) + "load TournamentRoomDetails\nwait 1\nshow World/gui/EnterButton\nclick World/gui/EnterButton\nwait 1",
-                answers: Api("showTimeServer", $$"""{"time": "{{time}}"}"""));
+                answers: Game.Answers("showTimeServer", $$"""{"time": "{{time}}"}"""));
 
             Assert.Contains("EnterButton [Button, Text, Image] text=\"" + enter, output);
             Assert.EndsWith(("TournamentRoomDetails " + next).Trim(), Scenes(output));
@@ -210,7 +203,7 @@ namespace Tests
         [Fact]
         public void FailedResultShowsNoWinnersGivesParticipationAndUpdatesThePlayersGems()
         {
-            var output = Game.Run(Room("Gem Cup", 1) + "load GameResultTournament\nwait 1\nshow World\nclick World/ok\nwait 1\nshow World/Enter", answers: Api("leaderboard_reward",
+            var output = Game.Run(Room("Gem Cup", 1) + "load GameResultTournament\nwait 1\nshow World\nclick World/ok\nwait 1\nshow World/Enter", answers: Game.Answers("leaderboard_reward",
                 """{"data": {"Hasil": "FAIL", "Position": "7", "DataRoom": {"Prize_4": "10 Gem + 50 Poin"}, "UserData": {"UserID": "7", "GEM": "150", "POIN": "900"}}}"""));
 
             Assert.Contains("Gem [Text] text=\"PARTICIPATION\"\n  Loyalty [Text] text=\"10 Gem + 50 Poin\"", output);
@@ -226,7 +219,7 @@ namespace Tests
         public void VoucherResultShowsThePulsaPrizeAndSendsAChangedPhone(string winner, string phone, string status, string typed, string shown, bool sends)
         {
             var output = Game.Run(Room("Pulsa Cup") + "load GameResultTournamentVoucher\nwait 1\nshow World\n" + (typed != "" ? "type World/Winner/Input/Input " + typed + "\n" : "") + "click World/ok\nwait 1",
-                answers: Api("leaderboard_reward_pulsa", $$"""{"data": {"yourPosition": "1", "yourScore": "7.25", "winner": "{{winner}}", "pulsaReward": "10000", "phone": "{{phone}}", "status": "{{status}}"} }"""));
+                answers: Game.Answers("leaderboard_reward_pulsa", $$"""{"data": {"yourPosition": "1", "yourScore": "7.25", "winner": "{{winner}}", "pulsaReward": "10000", "phone": "{{phone}}", "status": "{{status}}"} }"""));
 
             Assert.Contains(shown, output);
             Assert.Contains("position [Text] text=\"Your Position Is 1\"\n  score [Text] text=\"Score 7.25 KG\"", output);

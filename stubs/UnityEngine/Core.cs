@@ -126,7 +126,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly HashSet<KeyCode> down = new HashSet<KeyCode>();
-        static bool mouseDown, mouseHeld, mouseUp;
+        static bool mouseDown, mouseUp;
 
         public static Vector3 mousePosition { get; private set; } = new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
 
@@ -141,9 +141,9 @@ namespace UnityEngine
         /// <summary>The host's input for the coming frame.</summary>
         public static void PressKey(KeyCode key) { down.Add(key); }
 
-        public static void MouseDown(Vector3 position) { mousePosition = position; mouseDown = true; mouseHeld = true; }
+        public static void MouseDown(Vector3 position) { mousePosition = position; mouseDown = true; }
 
-        public static void MouseUp(Vector3 position) { mousePosition = position; mouseUp = true; mouseHeld = false; }
+        public static void MouseUp(Vector3 position) { mousePosition = position; mouseUp = true; }
 
         internal static void EndFrame()
         {
