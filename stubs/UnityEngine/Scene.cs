@@ -23,8 +23,6 @@ namespace UnityEngine
 
         static readonly List<Action> later = new List<Action>();
 
-        public static int Frame { get; private set; }
-
         public static void Print(string line) { Output(line); }
 
         public static void Later(Action action) { later.Add(action); }
@@ -44,7 +42,6 @@ namespace UnityEngine
         /// <summary>Runs one frame.</summary>
         public static void Step()
         {
-            Frame++;
             Time.Advance();
             foreach (var action in later.ToList()) { later.Remove(action); Scene.Guard(action); }
             Scene.StartPending();
