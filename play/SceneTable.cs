@@ -1,6 +1,7 @@
 // The host's scene table: for each scene that the code loads, the components of World, the popup layer and the few wirings a scene file would hold.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Play
@@ -48,6 +49,7 @@ namespace Play
                     game.gui.swipeMeter.gameObject.SetActive(false);
                     game.gui.swipeDown.gameObject.SetActive(false);
                     game.gui.signSuccess.SetActive(false);
+                    game.special.SetActive(false);
                     game.YourWeight.text = "0";
                 }) },
             { "GameResult", Scene(typeof(Scenes.GameResult.GameResultController)) },
@@ -56,34 +58,67 @@ namespace Play
                 {
                     var gacha = world.GetComponent<Scenes.Gacha.GachaController>();
                     gacha.FrontSide = gacha.gui.SpinBoard.rectTransform;
+                    // The header that the code refreshes is the screen's own; the panels that the code opens start hidden.
+                    UnityEngine.Object.Destroy(gacha.Header);
+                    gacha.Header = gacha.gui.HeaderPanel.gameObject;
+                    gacha.loading.SetActive(false);
+                    gacha.GatchaWarning.SetActive(false);
                 }) },
             { "GemShop", Scene(new[] { typeof(Scenes.GemShop.GemShopController), typeof(GemShop), typeof(Purchaser) }, world =>
                 {
-                    foreach (var listing in world.GetComponent<GemShop>().Listing) listing.AddComponent<GemListing>().purchaser = world.GetComponent<Purchaser>();
+                    // The screen holds the five listings that GemShop fills, and they are the GUI's listings; the loading overlay starts hidden.
+                    var shop = world.GetComponent<GemShop>();
+                    var gui = world.GetComponent<Scenes.GemShop.GemShopController>().gui;
+                    foreach (var listing in shop.Listing.Skip(5)) UnityEngine.Object.Destroy(listing);
+                    foreach (var listing in gui.Listings) UnityEngine.Object.Destroy(listing.gameObject);
+                    shop.Listing = shop.Listing.Take(5).ToArray();
+                    gui.Listings = shop.Listing.Select(listing => listing.AddComponent<GemListing>()).ToArray();
+                    foreach (var listing in gui.Listings) listing.purchaser = world.GetComponent<Purchaser>();
+                    world.GetComponent<Scenes.GemShop.GemShopController>().loading.SetActive(false);
                 }) },
-            { "Point", Scene(typeof(Scenes.TournamentList.PointController)) },
-            { "Collection", Scene(typeof(Scenes.Collection.CollectionController)) },
-            { "Loyalty", Scene(typeof(Scenes.Loyalty.LoyaltyController)) },
+            { "Point", Scene(new[] { typeof(Scenes.TournamentList.PointController) }, world =>
+                {
+                    // The notice and the exchange form start hidden; the loading overlay stays until the banners are in.
+                    var point = world.GetComponent<Scenes.TournamentList.PointController>();
+                    point.info.SetActive(false);
+                    point.TF.SetActive(false);
+                }) },
+            { "Collection", Scene(new[] { typeof(Scenes.Collection.CollectionController) }, world =>
+                {
+                    world.GetComponent<Scenes.Collection.CollectionController>().loading.SetActive(false);
+                }) },
+            { "Loyalty", Scene(new[] { typeof(Scenes.Loyalty.LoyaltyController) }, world =>
+                {
+                    world.GetComponent<Scenes.Loyalty.LoyaltyController>().loading.SetActive(false);
+                }) },
             { "TournamentList", Scene(new[] { typeof(Scenes.TournamentList.TournamentController) }, world =>
                 {
                     // The calendar's day marks are children of EvenParent and CursorParent, which HideAll walks.
                     var tournament = world.GetComponent<Scenes.TournamentList.TournamentController>();
                     foreach (var day in tournament.Events) day.transform.SetParent(tournament.EvenParent, false);
                     foreach (var day in tournament.Cursor) day.transform.SetParent(tournament.CursorParent, false);
+                    tournament.loading.SetActive(false);
                 }) },
-            { "TournamentRoomList", Scene(typeof(Scenes.TournamentRoomList.TournamentRoomListController)) },
+            { "TournamentRoomList", Scene(new[] { typeof(Scenes.TournamentRoomList.TournamentRoomListController) }, world =>
+                {
+                    world.GetComponent<Scenes.TournamentRoomList.TournamentRoomListController>().loading.SetActive(false);
+                }) },
             { "NewDetailFormFree", Scene(new[] { typeof(DetailRoomFree) }, world =>
                 {
                     // The panels that the code opens start hidden, as in the scene file.
                     var detail = world.GetComponent<DetailRoomFree>();
                     detail.term2.SetActive(false);
                     detail.termCondition.SetActive(false);
+                    detail.loading.SetActive(false);
                 }) },
             { "TournamentRoomDetails", Scene(new[] { typeof(Scenes.TournamentRoomDetails.TournamentRoomDetailsController) }, world =>
                 {
                     var details = world.GetComponent<Scenes.TournamentRoomDetails.TournamentRoomDetailsController>();
-                    // The leaderboard rows' parent is the one the code looks in for them; the panels that the code opens start hidden.
+                    // The leaderboard rows' parent is the one the code looks in for them, the header the code refreshes is the screen's own; the panels that the code opens start hidden.
                     details.CONTENT_LEADERBOARD = details.gui.LeaderboardView.gameObject;
+                    UnityEngine.Object.Destroy(details.Header);
+                    details.Header = details.gui.HeaderPanel.gameObject;
+                    details.loading.SetActive(false);
                     details.TermAndCondt.SetActive(false);
                     details.Your.SetActive(false);
                     details.panel.SetActive(false);
@@ -92,12 +127,14 @@ namespace Play
                 {
                     // The panels that the code opens start hidden, as in the scene file.
                     foreach (var winner in world.GetComponent<GameResultTournament>().winner) winner.SetActive(false);
+                    world.GetComponent<GameResultTournament>().loading.SetActive(false);
                 }) },
             { "GameResultTournamentVoucher", Scene(new[] { typeof(GameResultTournamentVoucher) }, world =>
                 {
                     // The panels that the code opens start hidden, as in the scene file.
                     world.GetComponent<GameResultTournamentVoucher>().Winner.SetActive(false);
                     world.GetComponent<GameResultTournamentVoucher>().Loss.SetActive(false);
+                    world.GetComponent<GameResultTournamentVoucher>().loading.SetActive(false);
                 }) },
             { "UserInbox", Scene(new[] { typeof(Scenes.UserInbox.UserInboxController) }, world =>
                 {

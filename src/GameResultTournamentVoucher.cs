@@ -141,6 +141,7 @@ public class GameResultTournamentVoucher : MonoBehaviour
                 if (PlayerPrefs.GetString("SIMPAN") != "0")
                 {
                     Winner.transform.Find("Input").Find("Input").GetComponent<InputField>().text = PlayerPrefs.GetString("SIMPAN");
+                    hp = PlayerPrefs.GetString("SIMPAN");
                 }
                 else
                 {

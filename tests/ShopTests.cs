@@ -23,6 +23,7 @@ namespace Tests
             Assert.Contains("ShopButton (inactive)", shop);
             Assert.Contains("Listing[0] [GemListing]\n    Buy [Button]\n    Icon [Image] sprite=Icon\n    Name [Text] text=\"10 GEMS\"\n    Price [Text] text=\"IDR 15.000\"", shop);
             Assert.Contains("Name [Text] text=\"280 GEMS\"\n    Price [Text] text=\"IDR 300.000\"", shop);
+            Assert.Equal(5, Game.Count(shop, " GEMS\""));
             Assert.Contains("error: Reason UserCancelled\nPopUp [Canvas]\n  PopUpContainer\nscene: MainMenu", shop);
             Assert.Contains("gems [Text] text=\"50\"", shop.After("scene: MainMenu"));
         }
@@ -83,7 +84,7 @@ namespace Tests
         {
             var counts = new[] { 5, 50, 10, 100, 20, 200, 50, 500 };
             var items = string.Join(",", counts.Select((c, i) => "{\"id\": \"" + (i + 1) + "\", \"count\": \"" + c + "\", \"type\": \"" + (i % 2 + 1) + "\", \"persen\": \"" + (i == k ? 100 : 0) + "\"}"));
-            var gacha = Game.LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nclick World/gui/FreeSpin\nclick World/gui/HeaderPanel/BackButton\nwait 1.2\nshow World/Header\nshow PopUp\nclick PopUp/PopUpContainer/CongratPopUp(Clone)/Close\nwait 0.2\nshow World/gui/FreeSpin",
+            var gacha = Game.LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nclick World/gui/FreeSpin\nclick World/gui/HeaderPanel/BackButton\nwait 1.2\nshow World/gui/HeaderPanel\nshow PopUp\nclick PopUp/PopUpContainer/CongratPopUp(Clone)/Close\nwait 0.2\nshow World/gui/FreeSpin",
                 Game.Answers("gatcha_item", "{\"status\": \"Success\", \"count\": \"8\", \"data\": [" + items + "]}")).After("scene: Gacha");
 
             Assert.Contains("error: button not active or not interactable: World/gui/HeaderPanel/BackButton", gacha);
@@ -97,7 +98,7 @@ namespace Tests
         [Fact]
         public void UsedDailySpinLetsTheGemSpinShowItsCostSpinAndPay()
         {
-            var gacha = Game.LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nshow World/gui\nshow World/countRewardSpin[1]\nshow World/Gem[1]\nshow World/LoyaltyPoin[1]\nclick World/gui/GemsSpin\nclick World/GatchaWarning/Cancel\nshow World/GatchaWarning\nclick World/gui/GemsSpin\nclick World/GatchaWarning/Quit\nwait 1.2\nshow World/Header\nshow PopUp",
+            var gacha = Game.LoggedIn("click World/gui/buttons/gacha\nwait 0.2\nshow World/gui\nshow World/countRewardSpin[1]\nshow World/Gem[1]\nshow World/LoyaltyPoin[1]\nclick World/gui/GemsSpin\nclick World/GatchaWarning/Cancel\nshow World/GatchaWarning\nclick World/gui/GemsSpin\nclick World/GatchaWarning/Quit\nwait 1.2\nshow World/gui/HeaderPanel\nshow PopUp",
                 Game.Answers("gatcha_daily", "{\"status\": \"Success\", \"data\": \"true\"}")).After("scene: Gacha");
 
             Assert.Contains("FreeSpin [Button] (not interactable)", gacha);

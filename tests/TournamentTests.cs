@@ -145,6 +145,7 @@ namespace Tests
                 "tournament_room_register", $$"""{"data": {"status": "{{status}}", "up": "{{up}}", "message": "{{message}}"}, "data_player": {"UserID": "7", "GEM": "30", "POIN": "1000"} }"""));
 
             Assert.Contains("tournament_room_register RoomID=", output);
+            Assert.Equal(tournament == "Pulsa Cup", output.Contains("ad: rewarded video shown"));
             Assert.EndsWith(("NewDetailFormFree " + next).Trim(), Scenes(output));
             if (next == "") Assert.EndsWith("PopUpContainer\nquit", output.Trim());
         }
@@ -183,11 +184,12 @@ namespace Tests
         [InlineData("Pulsa Cup", "50000", "Tournament Already Ended, Check Your Result\"", "GameResultTournamentVoucher")]
         public void OlderDetailsEnterFollowsTheClock(string tournament, string time, string enter, string next)
         {
-            var output = Game.Run(Room(tournament) + "load TournamentRoomDetails\nwait 1\nshow World/gui/EnterButton\nclick World/gui/EnterButton\nwait 1",
+            var output = Game.Run(Room(tournament) + "load TournamentRoomDetails\nwait 1\nshow World/gui/EnterButton\nclick World/gui/EnterButton\nwait 1\nshow World/gui/texts/title",
                 answers: Game.Answers("showTimeServer", $$"""{"time": "{{time}}"}"""));
 
             Assert.Contains("EnterButton [Button, Text, Image] text=\"" + enter, output);
             Assert.EndsWith(("TournamentRoomDetails " + next).Trim(), Scenes(output));
+            if (next == "Game") Assert.Contains("title [Text] text=\"Gem Morning\"", output);
         }
 
         [Fact]
@@ -212,7 +214,7 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData("true", "0812", "0", "", "Input [InputField] input=\"0812\"\n    StatusSend [Text] text=\"Status : Silahkan", false)]
+        [InlineData("true", "0812", "1", "", "Input [InputField] input=\"0812\" (not interactable)\n    StatusSend [Text] text=\"Status : Terkirim", false)]
         [InlineData("true", "0812", "0", "0899", "Winner [Text] text=\"Pulsa Reward : Rp. 10.000\"", true)]
         [InlineData("true", "0", "1", "", "input=\"\" (not interactable)\n    StatusSend [Text] text=\"Status : Terkirim", true)]
         [InlineData("false", "0", "0", "", "Winner (inactive)\n  Loss [Text]\n", false)]
@@ -224,6 +226,7 @@ namespace Tests
             Assert.Contains(shown, output);
             Assert.Contains("position [Text] text=\"Your Position Is 1\"\n  score [Text] text=\"Score 7.25 KG\"", output);
             Assert.Equal(sends, output.Contains($"leaderboard_reward_pulsa RoomID=11 Phone={typed} Sending=true"));
+            Assert.Equal(sends, output.Contains("Sending=true"));
             Assert.EndsWith("GameResultTournamentVoucher NewDetailFormFree", Scenes(output));
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Unity Ads (UnityEngine.Advertisements): an ad is always ready, and a shown one finishes at once.
+// Stand-in for Unity Ads (UnityEngine.Advertisements): an ad is always ready, and a shown one is reported ("ad: video ...") and finishes at once.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -16,6 +16,7 @@ namespace UnityEngine.Advertisements
 
         public static void Show(string placementId, ShowOptions options)
         {
+            Engine.Print("ad: video " + placementId + " shown");
             if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Finished);
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads load at once, a shown rewarded video rewards and closes at once, banners are reported ("ad: banner ...") and do nothing else.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): ads load at once, a shown rewarded video is reported ("ad: rewarded video shown"), rewards and closes at once, banners are reported ("ad: banner ...") and do nothing else.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -77,6 +77,7 @@ namespace GoogleMobileAds.Api
         {
             if (!loaded) return;
             loaded = false;
+            UnityEngine.Engine.Print("ad: rewarded video shown");
             var rewarded = OnAdRewarded;
             if (rewarded != null) rewarded(this, new Reward { Type = "reward", Amount = 1 });
             var closed = OnAdClosed;

@@ -118,6 +118,7 @@ namespace Scenes.TournamentRoomDetails {
                 RoomName = "{0} - {1}".With (tournamentName, roomName)
                 });
                 JackpotFishing.FreeModeStatus = false;
+                PlayerPrefs.SetString("isTournament", "true");
                 loading.SetActive(true);
                 SceneManager.LoadSceneAsync ("Game");                
             }
