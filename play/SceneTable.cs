@@ -68,13 +68,13 @@ namespace Play
                 {
                     // The screen holds the five listings that GemShop fills, and they are the GUI's listings; the loading overlay starts hidden.
                     var shop = world.GetComponent<GemShop>();
-                    var gui = world.GetComponent<Scenes.GemShop.GemShopController>().gui;
+                    var controller = world.GetComponent<Scenes.GemShop.GemShopController>();
                     foreach (var listing in shop.Listing.Skip(5)) UnityEngine.Object.Destroy(listing);
-                    foreach (var listing in gui.Listings) UnityEngine.Object.Destroy(listing.gameObject);
+                    foreach (var listing in controller.gui.Listings) UnityEngine.Object.Destroy(listing.gameObject);
                     shop.Listing = shop.Listing.Take(5).ToArray();
-                    gui.Listings = shop.Listing.Select(listing => listing.AddComponent<GemListing>()).ToArray();
-                    foreach (var listing in gui.Listings) listing.purchaser = world.GetComponent<Purchaser>();
-                    world.GetComponent<Scenes.GemShop.GemShopController>().loading.SetActive(false);
+                    controller.gui.Listings = shop.Listing.Select(listing => listing.AddComponent<GemListing>()).ToArray();
+                    foreach (var listing in controller.gui.Listings) listing.purchaser = world.GetComponent<Purchaser>();
+                    controller.loading.SetActive(false);
                 }) },
             { "Point", Scene(new[] { typeof(Scenes.TournamentList.PointController) }, world =>
                 {
@@ -132,9 +132,10 @@ namespace Play
             { "GameResultTournamentVoucher", Scene(new[] { typeof(GameResultTournamentVoucher) }, world =>
                 {
                     // The panels that the code opens start hidden, as in the scene file.
-                    world.GetComponent<GameResultTournamentVoucher>().Winner.SetActive(false);
-                    world.GetComponent<GameResultTournamentVoucher>().Loss.SetActive(false);
-                    world.GetComponent<GameResultTournamentVoucher>().loading.SetActive(false);
+                    var voucher = world.GetComponent<GameResultTournamentVoucher>();
+                    voucher.Winner.SetActive(false);
+                    voucher.Loss.SetActive(false);
+                    voucher.loading.SetActive(false);
                 }) },
             { "UserInbox", Scene(new[] { typeof(Scenes.UserInbox.UserInboxController) }, world =>
                 {
