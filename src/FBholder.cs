@@ -49,7 +49,6 @@ public class FBholder : MonoBehaviour {
     {
         if (FB.IsLoggedIn)
         {
-            FBLogin();
             FB.API("/me?fields=id,first_name,email", HttpMethod.GET, DealName);
         }
         else
@@ -74,6 +73,7 @@ public class FBholder : MonoBehaviour {
     {
         if (result.Error != null)
         {
+            PlayerPrefs.SetInt("LAGI_FB", 0);
             PopUpManager.Pop();
             MessagePopUp pop = PopUpManager.Add<MessagePopUp>();
             pop.Message.text = StringExtension.With("<color=#ff0000>{0}</color> - {1}", "Error", "Gagal login dari Facebook. Silahkan coba login lewat member login");
@@ -84,6 +84,7 @@ public class FBholder : MonoBehaviour {
             {
                 DealFBMenu(true);
             }else{
+                PlayerPrefs.SetInt("LAGI_FB", 0);
                 fb_login.interactable = true;
                 email_login.interactable = true;
                 forgot_Login.interactable = true;
@@ -102,7 +103,9 @@ public class FBholder : MonoBehaviour {
     void DealName(IResult result)
     {
         if (result.Error !=null){
-          FB.API("/me?fields=id,first_name,email", HttpMethod.GET, DealName);
+          PlayerPrefs.SetInt("LAGI_FB", 0);
+          MessagePopUp pop = PopUpManager.Add<MessagePopUp>();
+          pop.Message.text = StringExtension.With("<color=#ff0000>{0}</color> - {1}", "Error", "Gagal login dari Facebook. Silahkan coba login lewat member login");
           return;
         }else{
             FB.API("/me/picture", HttpMethod.GET, DealPhoto);
@@ -199,6 +202,7 @@ public class FBholder : MonoBehaviour {
                     UpdateEmailAndPassowrd();
                 }
             }else if (PlayerPrefs.GetString("SIMPAN") == "Success2" || PlayerPrefs.GetString("SIMPAN") == "Fail"){
+                PlayerPrefs.SetInt("LAGI_FB", 0);
                 Info.SetActive(true);
                 Info.GetComponentInChildren<Text>().text = N["msg"]; 
                 Info.GetComponent<Animator>().Play("Info");
@@ -237,6 +241,7 @@ public class FBholder : MonoBehaviour {
                 }                
             }
         }else{
+            PlayerPrefs.SetInt("LAGI_FB", 0);
             Info.SetActive(true);
             Info.GetComponentInChildren<Text>().text = "Terjadi kesalahan dalam registrasi Facebook, silahkan dicoba lagi";
             Info.GetComponent<Animator>().Play("Info");

@@ -232,6 +232,15 @@ public class LoginController : MonoBehaviour
             Info.GetComponentInChildren<Text>().text = (string) data["msg"];
             Info.GetComponent<Animator>().Play("Info");
             Info.GetComponent<Animator>().speed = 0.4f;
+		 }else{
+            lagiKlik = false;
+
+            GetLoading(false);
+            PopUpManager.Pop();
+
+            Info.SetActive(true);
+            Info.GetComponentInChildren<Text>().text = "FAIL. TRY AGAIN LATER";
+            Info.GetComponent<Animator>().Play("Info");
 		 }
     }
 
@@ -496,6 +505,16 @@ public class LoginController : MonoBehaviour
             JSONNode data = JSON.Parse(www.text);
             
             StartCoroutine(ReRegisterMike(ReEmail.text, RePassword, ReUserName, RePhone, (string) data["msg"]));
+        }else{
+            PlayerPrefs.SetInt("LAGI_FB", 0);
+
+            lagiKlik = false;
+            GetLoading(false);
+
+            Info.SetActive(true);
+            Info.GetComponentInChildren<Text>().text = "Fail. Something Happen";
+            Info.GetComponent<Animator>().speed = 0.4f;
+            Info.GetComponent<Animator>().Play("Info");
         }
     }
 
@@ -524,6 +543,16 @@ public class LoginController : MonoBehaviour
 
             Info.SetActive(true);
             Info.GetComponentInChildren<Text>().text = pesan;
+            Info.GetComponent<Animator>().speed = 0.4f;
+            Info.GetComponent<Animator>().Play("Info");
+        }else{
+            PlayerPrefs.SetInt("LAGI_FB", 0);
+
+            lagiKlik = false;
+            GetLoading(false);
+
+            Info.SetActive(true);
+            Info.GetComponentInChildren<Text>().text = "Fail. Something Happen";
             Info.GetComponent<Animator>().speed = 0.4f;
             Info.GetComponent<Animator>().Play("Info");
         }
@@ -646,6 +675,8 @@ public class LoginController : MonoBehaviour
 
             
         }else{
+            PlayerPrefs.SetInt("LAGI_FB", 0);
+
             lagiKlik = false;
             GetLoading(false);
 

@@ -51,5 +51,6 @@ public class LogoutApps : MonoBehaviour {
                 ForceLogout.Go();
 		}
         }
+        www.Dispose();
 	}
 }

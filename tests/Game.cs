@@ -42,8 +42,8 @@ wait 1
             return Regex.Matches(output, Regex.Escape(text)).Count;
         }
 
-        /// <summary>Runs the commands in a new host process; answers maps a data path (e.g. "blog/public/api/is_this_you.json") to the text that answers it instead, or to null for no answer (404).</summary>
-        public static string Run(string commands, string scene = "Preloader", Dictionary<string, string> answers = null)
+        /// <summary>Runs the commands in a new host process; answers maps a data path (e.g. "blog/public/api/is_this_you.json") to the text that answers it instead, or to null for no answer (404); settings are the host's environment settings (e.g. FB_ID).</summary>
+        public static string Run(string commands, string scene = "Preloader", Dictionary<string, string> answers = null, Dictionary<string, string> settings = null)
         {
             var args = new List<string> { Path.Combine(bin, "Play.dll") };
             string data = null;
@@ -64,6 +64,7 @@ wait 1
             args.Add(scene);
             var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
             foreach (var arg in args) start.ArgumentList.Add(arg);
+            if (settings != null) foreach (var setting in settings) start.Environment[setting.Key] = setting.Value;
             try
             {
                 using (var process = Process.Start(start))

@@ -172,10 +172,71 @@ namespace Tests
         [Fact]
         public void FacebookSuccess2ShowsTheMessage()
         {
-            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nshow Fisher/Info", answers: Game.Answers("register_via_fb", "{\"status\": \"Success2\", \"msg\": \"Linked\"}"));
+            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nshow Fisher/Info\nshow Fisher/email_login", answers: Game.Answers("register_via_fb", "{\"status\": \"Success2\", \"msg\": \"Linked\"}"));
 
             Assert.Contains("Info [Text, Animator] text=\"Linked\"", output);
+            Assert.Contains("email_login [Button]\n", output);
             Assert.DoesNotContain("login2", output);
+        }
+
+        [Fact]
+        public void FacebookProfileThatFailsShowsTheErrorAndFreesTheButtons()
+        {
+            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nshow PopUp/PopUpContainer\nshow World/email_login", settings: new Dictionary<string, string> { { "FB_ID", "" } });
+
+            Assert.Contains("Gagal login dari Facebook", output);
+            Assert.Contains("email_login [Button]\n", output);
+            Assert.DoesNotContain("register_via_fb", output);
+        }
+
+        [Fact]
+        public void FacebookRegisterThatFailsFreesTheButtons()
+        {
+            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nshow Fisher/Info\nshow Fisher/email_login", answers: Game.Answers("register_via_fb", null));
+
+            Assert.Contains("text=\"Terjadi kesalahan dalam registrasi Facebook, silahkan dicoba lagi\"", output);
+            Assert.Contains("email_login [Button]\n", output);
+        }
+
+        [Fact]
+        public void FacebookLoginRequestThatFailsFreesTheButtons()
+        {
+            var output = Game.Run("wait 1\ncall World KlikInit\nwait 1\nshow Fisher/Info\nshow Fisher/email_login", answers: Game.Answers("login2", null));
+
+            Assert.Contains("text=\"FAIL. TRY AGAIN LATER\"", output);
+            Assert.Contains("email_login [Button]\n", output);
+        }
+
+        [Fact]
+        public void ForgotPasswordRequestThatFailsShowsTryAgainLater()
+        {
+            var output = Game.Run("wait 1\ncall World OnForgot\nclick PopUp/PopUpContainer/ForgotPassword(Clone)/Ok\nwait 1\nshow World/Info\nshow World/forgot_button\nshow PopUp",
+                answers: Game.Answers("reset", null));
+
+            Assert.Contains("text=\"FAIL. TRY AGAIN LATER\"", output);
+            Assert.Contains("forgot_button [Button]\n", output);
+            Assert.DoesNotContain("ForgotPassword(Clone)", output.After("forgot_button"));
+        }
+
+        [Fact]
+        public void VerifikasiPhotoRequestThatFailsFreesTheButtons()
+        {
+            var output = Game.Run(LogIn("player@example.com") + "show World/Info\nshow World/email_login",
+                answers: Game.Answers("login2", "{\"status\": \"Verifikasi\", \"msg\": \"Verify your email\", \"data\": {\"name\": \"Angler\", \"phone\": \"0812\"}}", "update_photo_old", null));
+
+            Assert.Contains("text=\"Fail. Something Happen\"", output);
+            Assert.Contains("email_login [Button]\n", output);
+        }
+
+        [Fact]
+        public void VerifikasiSentAgainThatFailsFreesTheButtons()
+        {
+            var output = Game.Run(LogIn("player@example.com") + "call World SendReVerifikasi\nwait 1\nshow World/Info\nshow World/email_login",
+                answers: Game.Answers("login2", "{\"status\": \"Verifikasi\", \"msg\": \"Verify your email\", \"data\": {\"name\": \"Angler\", \"phone\": \"0812\"}}", "verifikasi_email_old", null));
+
+            Assert.Contains("text=\"Fail. Something Happen\"", output);
+            Assert.Contains("email_login [Button]\n", output);
+            Assert.DoesNotContain("fenmenia_register", output);
         }
 
         [Fact]

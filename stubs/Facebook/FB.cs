@@ -49,7 +49,7 @@ namespace Facebook.Unity
             });
         }
 
-        /// <summary>Answers "/me?fields=..." with the profile and "/me/picture..." with a blank texture.</summary>
+        /// <summary>Answers "/me?fields=..." with the profile (an error when FB_ID is set empty) and "/me/picture..." with a blank texture.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             Engine.Later(() =>
@@ -57,6 +57,7 @@ namespace Facebook.Unity
                 Result result;
                 if (!IsLoggedIn) result = new Result("not signed in", new Dictionary<string, object>(), null);
                 else if (query.StartsWith("/me/picture", StringComparison.Ordinal)) result = new Result(null, new Dictionary<string, object>(), new Texture2D(50, 50));
+                else if (query.StartsWith("/me", StringComparison.Ordinal) && Setting("FB_ID", null) == string.Empty) result = new Result("no profile", new Dictionary<string, object>(), null);
                 else if (query.StartsWith("/me", StringComparison.Ordinal)) result = new Result(null, Profile(), null);
                 else result = new Result("unknown query " + query, new Dictionary<string, object>(), null);
                 if (callback != null) callback(result);
