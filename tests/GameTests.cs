@@ -88,6 +88,25 @@ wait 2
         }
 
         [Fact]
+        public void TournamentTimeUpThenQuittingLeavesTimeRunningInTheMainMenu()
+        {
+            var answers = new Dictionary<string, string> { { "blog/public/api/server_time.json", "{\"status\": \"Success\", \"data\": \"39600\"}" } };
+            var output = Game.Run(Tournament + "key Escape\nclick World/gui/quitDialog/Ok\nwait 1\nkey Escape\nshow PopUp", answers: answers);
+
+            Assert.Contains("QuitPopUp(Clone)", output.After("scene: MainMenu"));
+        }
+
+        [Fact]
+        public void AFailedFishRequestAtABiteShowsTheErrorThatLeadsToTheMainMenu()
+        {
+            var output = Game.Run(FreeGame + "tap\nwait 4\nshow PopUp\nclick PopUp/PopUpContainer/MessagePopUp(Clone)/Ok\nwait 1", answers: Game.Answers("fish", null));
+
+            var game = output.After("scene: Game\n");
+            Assert.Contains("Message [Text] text=\"<color=#ff0000>Error</color> - Can't Connect To Server\"", game);
+            Assert.Contains("scene: MainMenu", game);
+        }
+
+        [Fact]
         public void FreeModeStartsAGameThroughApiv2AndItsQuitDialogLeads()
         {
             var output = Game.Run(FreeMode + "show World/gui/texts/title\nkey Escape\nshow World/gui/quitDialog\ntap\nwait 11\nclick World/gui/quitDialog/Ok");

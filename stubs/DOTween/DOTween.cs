@@ -290,6 +290,14 @@ namespace DG.Tweening
         }
     }
 
+    public static class TweenExtensions
+    {
+        public static void Kill(this Tween t)
+        {
+            t.Kill();
+        }
+    }
+
     public static class ShortcutExtensions
     {
         static float Lerp(float a, float b, float f) { return a + (b - a) * f; }

@@ -129,7 +129,7 @@ namespace Scenes.FreeMode
             if (Time.timeScale == 0)
                 return;
 
-            if (Input.GetKey(KeyCode.Escape))
+            if (Input.GetKeyDown(KeyCode.Escape))
             {
                 loading.SetActive(true);
                 SceneManager.LoadSceneAsync("MainMenu");

@@ -127,6 +127,7 @@ namespace Scenes.Game
 			pop.Ok.onClick.AddListener(() =>
 				{
 					loading.SetActive(true);
+					Time.timeScale = 1;
 					SceneManager.LoadSceneAsync("MainMenu");
 				}
 			);
@@ -378,7 +379,7 @@ namespace Scenes.Game
 								int percentageBonus = dataObject["data"]["PERCENTAGE_BONUS"].AsInt;
 								int generatePercentageBonus = UnityEngine.Random.Range(0, 100);
 
-								if (generatePercentageBonus > percentageBonus)
+								if (generatePercentageBonus >= percentageBonus)
 								{
 									loyalty = 0;
 									jackpot = 0;
@@ -501,6 +502,10 @@ namespace Scenes.Game
 					gui.fishingMeter.speed = setting.MarkerSpeed;
 					gui.fishingMeter.Refresh();
 				}
+			}
+			else
+			{
+				Error2();
 			}
 		}
 
@@ -697,7 +702,7 @@ namespace Scenes.Game
 				counter = float.Parse((string)myObject["data"]);
 				counter = int.Parse(timeEnd) - counter;
 			}
-
+			www.Dispose();
 
 		}
 
@@ -723,6 +728,7 @@ namespace Scenes.Game
 			gui.quitDialog.Ok.onClick.AddListener(() =>
 				{
 					loading.SetActive(true);
+					Time.timeScale = 1;
 				SceneManager.LoadSceneAsync("MainMenu");
 				}
 			);
@@ -1235,7 +1241,7 @@ namespace Scenes.Game
 
 			#endregion
 
-			if (!freeModenya)
+			if (!freeModenya && !toDetailGame)
 			{
 				ValidateSchedule();
 				if (counter < 0)
@@ -1459,7 +1465,7 @@ namespace Scenes.Game
 				}
 
 			}
-
+			www.Dispose();
 
 		}
 

@@ -38,5 +38,10 @@ namespace Scenes.Game
             // Pausing keeps the sequence for reuse rather than killing it.
             swiping.Pause();
         }
+
+        private void OnDestroy()
+        {
+            swiping.Kill();
+        }
     }
 }

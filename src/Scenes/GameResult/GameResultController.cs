@@ -127,6 +127,11 @@ namespace Scenes.GameResult
 
         private void Start()
         {
+            if (gameResult == null)
+            {
+                return;
+            }
+
             Singleton<AudioManager>.Instance.PlaySound(sfxOpenResult);
             gui.texts.fishCaught.text = "Fish Caught: {0}".With(Caught.Count);
             gui.texts.score.text      = "{0:N0}".With(gameResult.Score);
