@@ -6,6 +6,7 @@ using System;
 using SimpleJSON;
 using System.Globalization;
 using System.Collections.Generic;
+using Utils;
 
 public class GemShop : MonoBehaviour 
 {
@@ -91,6 +92,12 @@ public class GemShop : MonoBehaviour
 
                 }
             }
+        }
+        else
+        {
+            UI.PopUp.PopUpManager.Pop();
+            var popUp = UI.PopUp.PopUpManager.Add<UI.PopUp.MessagePopUp>();
+            popUp.Message.text = "<color=#ff0000>{0}</color> - {1}".With("Error", "Can't Connect To Server");
         }
     }
 }

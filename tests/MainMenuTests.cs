@@ -49,6 +49,14 @@ namespace Tests
         }
 
         [Fact]
+        public void AGuestMenuStartsWithoutAnError()
+        {
+            var output = Game.Run("wait 0.1", "MainMenu");
+
+            Assert.DoesNotContain("MainMenuController", output);
+        }
+
+        [Fact]
         public void EachButtonReachesItsScene()
         {
             var commands = "";

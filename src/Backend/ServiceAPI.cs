@@ -375,7 +375,7 @@ namespace Backend
       }, data =>
       {
         var count = 0;
-        if (int.TryParse(data.ToString(), out count))
+        if (int.TryParse("{0}".With(data), out count))
           onComplete.SafeInvoke(count);
         else onError.SafeInvoke(new Error("Invalid response format"));
       }, onError);

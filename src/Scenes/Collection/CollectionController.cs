@@ -125,6 +125,7 @@ namespace Scenes.Collection
                 PopUpManager.Pop();
                 ShowErrorMessage("Error", "Can't Connect To Server");
             }
+            www.Dispose();
         }
     }
 

@@ -213,7 +213,6 @@ namespace Scenes.Gacha
 
             if (www.error == null)
             {
-                PopUpManager.Pop();
                 var N = SimpleJSON.JSON.Parse(www.text);
                 PlayerPrefs.SetString("SIMPAN", N["data"]);
                 gui.GemsSpin.GetComponentInChildren<Text>().text = PlayerPrefs.GetString("SIMPAN")+" Gem";
@@ -466,6 +465,10 @@ namespace Scenes.Gacha
             if (www.error == null)
             {
 
+            }
+            else
+            {
+                ShowErrorMessage("Error", "Can't Connect To Server");
             }
         }
     }

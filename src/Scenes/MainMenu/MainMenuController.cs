@@ -101,7 +101,7 @@ namespace Scenes.MainMenu
                 popup.loading = loading;
             });
 
-            StartCoroutine(updateDataUser());
+            if (!isGuest) StartCoroutine(updateDataUser());
         }
 
         private IEnumerator updateDataUser()

@@ -124,9 +124,9 @@ namespace Scenes.UserInbox
 			}
 			else
 			{
-				// On a network error the whole controller object is hidden.
-				gameObject.SetActive(false);
+				ShowErrorMessage(new Backend.Models.Error("Can't Connect To Server"));
 			}
+			www.Dispose();
 		}
 
 		/// <summary>
@@ -195,8 +195,9 @@ namespace Scenes.UserInbox
 			}
 			else
 			{
-				gameObject.SetActive(false);
+				ShowErrorMessage(new Backend.Models.Error("Can't Connect To Server"));
 			}
+			www.Dispose();
 		}
 
 		/// <summary>
