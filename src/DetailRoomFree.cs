@@ -70,8 +70,7 @@ public class DetailRoomFree : MonoBehaviour
     {
         if(Advertisement.IsReady())
         {
-            // The WaitingPopUp is added and popped straight away, and HandleShowResult pops again
-            // when the ad ends.
+            // The WaitingPopUp is added and popped straight away.
             PopUpManager.Add<WaitingPopUp>();
             PopUpManager.Pop();
 
@@ -90,7 +89,6 @@ public class DetailRoomFree : MonoBehaviour
     void HandleShowResult(ShowResult result)
     {
         Debug.Log("HandleShowResult " + result);
-        PopUpManager.Pop();
 
         switch(result)
         {
@@ -606,7 +604,8 @@ public class DetailRoomFree : MonoBehaviour
                     SceneManager.LoadSceneAsync("Game");
                 }else
                 {
-                    PopUpManager.Pop();
+                    var msg = PopUpManager.Add<MessagePopUp>();
+                    msg.Message.text = "<color=#ff0000>{0}</color> - {1}".With("Error", PlayerPrefs.GetString("FOR_D"));
                 }
             }else
             {
@@ -654,8 +653,8 @@ public class DetailRoomFree : MonoBehaviour
 
 
     /// <summary>
-    /// Polls each frame until the requested ad has loaded, then shows it, registers at once without
-    /// waiting for the reward callback, and clears the flag so this happens only once.
+    /// Polls each frame until the requested ad has loaded, then shows it and clears the flag so this
+    /// happens only once; the reward callback registers the player.
     /// </summary>
     public void Update(){
         if(PlayerPrefs.GetInt("IKLAN") == 1)
@@ -663,7 +662,6 @@ public class DetailRoomFree : MonoBehaviour
             if (rewardBasedVideoAd.IsLoaded())
             {
                 rewardBasedVideoAd.Show();
-                StartCoroutine(Register());
                 StartCoroutine(tunggu());
 
                 PlayerPrefs.SetInt("IKLAN", 0);
@@ -868,7 +866,7 @@ public class DetailRoomFree : MonoBehaviour
     }
 
     /// <summary>
-    /// Closing or being rewarded pops the waiting popup, so both events can pop it for one ad.
+    /// Closing the ad pops the waiting popup; being rewarded registers the player.
     /// </summary>
     public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
     {
@@ -877,7 +875,7 @@ public class DetailRoomFree : MonoBehaviour
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)
     {
-        PopUpManager.Pop();
+        StartCoroutine(Register());
     }
 
     public void HandleRewardBasedVideoLeftApplication(object sender, EventArgs args)

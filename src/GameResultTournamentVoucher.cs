@@ -163,7 +163,6 @@ public class GameResultTournamentVoucher : MonoBehaviour
             else
             {
 
-                UI.PopUp.PopUpManager.Pop();
                 Loss.SetActive(true);
                 Loss.GetComponent<Text>().text = "";
             }

@@ -147,7 +147,7 @@ namespace Tests
             Assert.Contains("tournament_room_register RoomID=", output);
             Assert.Equal(tournament == "Pulsa Cup", output.Contains("ad: rewarded video shown"));
             Assert.EndsWith(("NewDetailFormFree " + next).Trim(), Scenes(output));
-            if (next == "") Assert.EndsWith("PopUpContainer\nquit", output.Trim());
+            if (next == "") Assert.EndsWith("PopUpContainer\n    MessagePopUp(Clone) [MessagePopUp]\n      Message [Text] text=\"<color=#ff0000>Error</color> - Room Penuh\"\n      Ok [Button]\nquit", output.Trim());
         }
 
         [Fact]
@@ -175,6 +175,23 @@ namespace Tests
             Assert.Contains("Name [Text] text=\"Budi\"\n        Score [Text] text=\"7.25\"", details);
             Assert.Contains("Your\n    Rank [Text] text=\"13\"\n    Name [Text] text=\"Angler\"", details);
             Assert.Contains("<color=#ffff00>Pulsa Cup</color>\\n<color=#ffffff>Gem Required : </color> <color=#ffff00>20 </color>", output.After("scene: TournamentRoomList"));
+        }
+
+        [Fact]
+        public void OlderDetailsScreenOpenedLateAsksOncePerPoll()
+        {
+            var output = Game.Run(Room("Pulsa Cup") + "wait 20\nload TournamentRoomDetails\nwait 1").After("scene: TournamentRoomDetails");
+
+            Assert.Equal(2, output.Count("server: blog/public/api/showTimeServer "));
+            Assert.Equal(1, output.Count("server: new/showLeaderBoard.php "));
+        }
+
+        [Fact]
+        public void PointScreenHidesItsLoadingWhenABannerCannotBeLoaded()
+        {
+            var output = Game.LoggedIn("click World/gui/buttons/loyalty\nwait 0.5\nshow World/loading", new Dictionary<string, string> { { "blog/image/news/pulsa.png", null } });
+
+            Assert.Contains("\nloading (inactive)\n", output.After("scene: Point"));
         }
 
         [Theory]

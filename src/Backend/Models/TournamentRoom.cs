@@ -32,7 +32,7 @@ namespace Backend.Models
     // split time string format "00:00:00" to TimeSpan
     private TimeSpan ToTimeSpan(string time)
     {
-      string[] split = time.Split(new string[] { ":" }, 2, StringSplitOptions.None);
+      string[] split = time.Split(new string[] { ":" }, 3, StringSplitOptions.None);
       int hour = Convert.ToInt32(split[0]);
       int minute = Convert.ToInt32(split[1]);
 

@@ -58,7 +58,7 @@ namespace Scenes.TournamentList
 			float heightScale = heightTemp-(height/2)-40;
 			// Only shrinks, never enlarges. Scaling about the centre loses (1 - scale) * height,
 			// so moving up by half of that keeps the top edge where it was.
-			if (heightScale < height)			{				float scaleHeight = heightScale / height;				Calender.transform.localScale = new Vector2(scaleHeight, scaleHeight);				float reducedRectHeight = (1 - scaleHeight) * height;				Vector2 newAnchorPoint = Calender.GetComponent<RectTransform>().anchoredPosition + new Vector2(0, reducedRectHeight / 2);				Calender.GetComponent<RectTransform>().anchoredPosition = newAnchorPoint;			}
+			if (heightScale < height)			{				float scaleHeight = heightScale / height;				Calender.transform.localScale = new Vector3(scaleHeight, scaleHeight, 1);				float reducedRectHeight = (1 - scaleHeight) * height;				Vector2 newAnchorPoint = Calender.GetComponent<RectTransform>().anchoredPosition + new Vector2(0, reducedRectHeight / 2);				Calender.GetComponent<RectTransform>().anchoredPosition = newAnchorPoint;			}
 		}
 
 		public void Back()

@@ -121,7 +121,8 @@ namespace Scenes.TournamentList
         public void Transfer()
         {
             int poinSaveServer = JackpotFishing.Player.Loyalty;
-            if (poinSaveServer >= int.Parse(jumlahTF.text))
+            int jumlah;
+            if (int.TryParse(jumlahTF.text, out jumlah) && poinSaveServer >= jumlah)
             {
                 var popup = PopUpManager.Add<ConfirmationPopup>();
                 popup.SetMessage("Yakin untuk mentransfer poin?");
@@ -129,7 +130,6 @@ namespace Scenes.TournamentList
             }
             else
             {
-                PopUpManager.Pop();
                 ShowErrorMessage("Error", "Poin tidak mencukupi");
             }
         }
@@ -167,6 +167,7 @@ namespace Scenes.TournamentList
                 TF.SetActive(true);
                 TFText.text = "Fail";
             }
+            www.Dispose();
         }
         private IEnumerator GetLastData(string poin)
         {
@@ -180,7 +181,6 @@ namespace Scenes.TournamentList
             yield return www;
             if (www.error == null)
             {
-                PopUpManager.Pop();
                 var jsonData = SimpleJSON.JSON.Parse(www.text);
                 Backend.Models.User user = new Backend.Models.User();
                 user.PlayerId = int.Parse(jsonData["data"]["UserID"]);
@@ -200,8 +200,9 @@ namespace Scenes.TournamentList
             }
             else
             {
-                PopUpManager.Pop();
+                ShowErrorMessage("Error", "Can't Connect To Server");
             }
+            www.Dispose();
         }
         private IEnumerator getShowPointIEnumerator()
         {
@@ -245,6 +246,7 @@ namespace Scenes.TournamentList
                 PopUpManager.Pop();
                 ShowErrorMessage("Error", "Can't Connect To Server");
             }
+            www.Dispose();
         }
         private IEnumerator getBanner(string banner, GameObject entry)
         {
@@ -259,6 +261,11 @@ namespace Scenes.TournamentList
                     totalBanner--;
                     if (totalBanner <= 0) { loading.SetActive(false); }
                 });
+            }
+            else
+            {
+                totalBanner--;
+                if (totalBanner <= 0) { loading.SetActive(false); }
             }
             www.Dispose();
             www = null;

@@ -369,62 +369,62 @@ namespace Scenes.TournamentRoomDetails {
 
                 if (CONTENT_LEADERBOARD.transform.childCount != 0) {
                     if (!jsonNode["leaderBoard"][0]["name_user"].ToString().Equals(string.Empty)) {
-                        var entry_1 = CONTENT_LEADERBOARD.transform.Find("leader_1");
+                        var entry_1 = LeaderboardRow("leader_1", original);
                         entry_1.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [0] ["name_user"], jsonNode ["leaderBoard"] [0] ["weight"], 1, jsonNode ["leaderBoard"] [0] ["image"]);
                         entry_1.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][1]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_2 = CONTENT_LEADERBOARD.transform.Find("leader_2");
+                        var entry_2 = LeaderboardRow("leader_2", original);
                         entry_2.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [1] ["name_user"], jsonNode ["leaderBoard"] [1] ["weight"], 2, jsonNode ["leaderBoard"] [1] ["image"]);
                         entry_2.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][2]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_3 = CONTENT_LEADERBOARD.transform.Find("leader_3");
+                        var entry_3 = LeaderboardRow("leader_3", original);
                         entry_3.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [2] ["name_user"], jsonNode ["leaderBoard"] [2] ["weight"], 3, jsonNode ["leaderBoard"] [2] ["image"]);
                         entry_3.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][3]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_4 = CONTENT_LEADERBOARD.transform.Find("leader_4");
+                        var entry_4 = LeaderboardRow("leader_4", original);
                         entry_4.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [3] ["name_user"], jsonNode ["leaderBoard"] [3] ["weight"], 4, jsonNode ["leaderBoard"] [3] ["image"]);
                         entry_4.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][4]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_5 = CONTENT_LEADERBOARD.transform.Find("leader_5");
+                        var entry_5 = LeaderboardRow("leader_5", original);
                         entry_5.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [4] ["name_user"], jsonNode ["leaderBoard"] [4] ["weight"], 5, jsonNode ["leaderBoard"] [4] ["image"]);
                         entry_5.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][5]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_6 = CONTENT_LEADERBOARD.transform.Find("leader_6");
+                        var entry_6 = LeaderboardRow("leader_6", original);
                         entry_6.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [5] ["name_user"], jsonNode ["leaderBoard"] [5] ["weight"], 6, jsonNode ["leaderBoard"] [5] ["image"]);
                         entry_6.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][6]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_7 = CONTENT_LEADERBOARD.transform.Find("leader_7");
+                        var entry_7 = LeaderboardRow("leader_7", original);
                         entry_7.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [6] ["name_user"], jsonNode ["leaderBoard"] [6] ["weight"], 7, jsonNode ["leaderBoard"] [6] ["image"]);
                         entry_7.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][7]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_8 = CONTENT_LEADERBOARD.transform.Find("leader_8");
+                        var entry_8 = LeaderboardRow("leader_8", original);
                         entry_8.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [7] ["name_user"], jsonNode ["leaderBoard"] [7] ["weight"], 8, jsonNode ["leaderBoard"] [7] ["image"]);
                         entry_8.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][8]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_9 = CONTENT_LEADERBOARD.transform.Find("leader_9");
+                        var entry_9 = LeaderboardRow("leader_9", original);
                         entry_9.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [8] ["name_user"], jsonNode ["leaderBoard"] [8] ["weight"], 9, jsonNode ["leaderBoard"] [8] ["image"]);
                         entry_9.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][9]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_10 = CONTENT_LEADERBOARD.transform.Find("leader_10");
+                        var entry_10 = LeaderboardRow("leader_10", original);
                         entry_10.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [9] ["name_user"], jsonNode ["leaderBoard"] [9] ["weight"], 10, jsonNode ["leaderBoard"] [9] ["image"]);
                         entry_10.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][10]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_11 = CONTENT_LEADERBOARD.transform.Find("leader_11");
+                        var entry_11 = LeaderboardRow("leader_11", original);
                         entry_11.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [10] ["name_user"], jsonNode ["leaderBoard"] [10] ["weight"], 11, jsonNode ["leaderBoard"] [10] ["image"]);
                         entry_11.transform.SetParent (parent, false);
                     }
                     if (!jsonNode["leaderBoard"][11]["name_user"].ToString().Equals(string.Empty)){
-                        var entry_12 = CONTENT_LEADERBOARD.transform.Find("leader_12");
+                        var entry_12 = LeaderboardRow("leader_12", original);
                         entry_12.GetComponent<LeaderboardEntry> ().InitWith (jsonNode ["leaderBoard"] [11] ["name_user"], jsonNode ["leaderBoard"] [11] ["weight"], 12, jsonNode ["leaderBoard"] [11] ["image"]);
                         entry_12.transform.SetParent (parent, false);
                     }
@@ -505,6 +505,16 @@ namespace Scenes.TournamentRoomDetails {
             } catch (Exception e) {
                 Debug.LogError(e);
             }
+        }
+
+        // The row of that name, made from the prefab when an earlier answer listed fewer players.
+        private Transform LeaderboardRow (string name, LeaderboardEntry original) {
+            var entry = CONTENT_LEADERBOARD.transform.Find(name);
+            if (entry == null) {
+                entry = UnityEngine.Object.Instantiate (original).transform;
+                entry.name = name;
+            }
+            return entry;
         }
 
         private void ValidateSchedule () {
@@ -596,7 +606,7 @@ namespace Scenes.TournamentRoomDetails {
             }
 
             if (Time.time >= nextTime) {
-                nextTime += interval;
+                nextTime = Time.time + interval;
                 StartCoroutine (getTimeServerUpdate ());
                 StartCoroutine (getShowLeaderBoardIEnumerator ());
             }
@@ -638,13 +648,13 @@ namespace Scenes.TournamentRoomDetails {
                 counter = float.Parse (jsonNode ["time"]);
                 PopUpManager.Pop();
             } else {
+                PopUpManager.Pop();
                 Error2();
             }
         }
 
         private void Error2()
         {
-            PopUpManager.Pop();
             var popUp = ShowErrorMessage("Can't Connect To Server");
             popUp.Ok.onClick.AddListener(() =>
             {

@@ -105,8 +105,8 @@ namespace Scenes.TournamentRoomList
             postHeader.Add("Accept", "application/json");
             postHeader.Add("Authorization", "Bearer " + JackpotFishing.Player.Token);
 
-            // This waiting popup is popped once the rooms are built, or by Error on a network
-            // failure.
+            // This waiting popup is popped when the rooms arrive, before they are built, or by
+            // Error on a network failure.
             PopUpManager.Add<WaitingPopUp>();
 
             string url = LinkServer.url+"tournament_room";
@@ -192,8 +192,6 @@ namespace Scenes.TournamentRoomList
                             }
                         }   
                     }
-                    // Closes the waiting popup opened before the request.
-                    PopUpManager.Pop();
                 }
             }
             else

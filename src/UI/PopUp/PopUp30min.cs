@@ -81,8 +81,8 @@ namespace UI.PopUp
                                 }
                             }, error =>
                             {
-
-
+                                var popUp = PopUpManager.Add<MessagePopUp>();
+                                popUp.Message.text = "<color=#ff0000>{0}</color> - {1}".With(error.Status, error.Message);
                             });
                             break;
 
