@@ -135,7 +135,7 @@ namespace DG.Tweening
             }
         }
 
-        internal void Kill()
+        public void Kill()
         {
             killed = true;
             DOTween.Remove(this);
@@ -287,14 +287,6 @@ namespace DG.Tweening
         {
             t.playing = true;
             return t;
-        }
-    }
-
-    public static class TweenExtensions
-    {
-        public static void Kill(this Tween t)
-        {
-            t.Kill();
         }
     }
 
