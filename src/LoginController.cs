@@ -174,12 +174,12 @@ public class LoginController : MonoBehaviour
 
         GetLoading(true);
         loading.SetActive(false);
-        var loginFormPopUp = PopUpManager3.Add<LoginForm>();
+        var loginFormPopUp = PopUpManager.Add<LoginForm>();
         loginFormPopUp.Ok.onClick.AddListener(() => {
             OnClickOKLogin();
         });
         loginFormPopUp.Create.onClick.AddListener(() => {
-            var registerForm = PopUpManager3.Add<RegistrationForm>();
+            var registerForm = PopUpManager.Add<RegistrationForm>();
             registerForm.Ok.onClick.AddListener(OnClickOKRegister);
             registerForm.Cancel.onClick.AddListener(Cancel);
         });
@@ -193,7 +193,7 @@ public class LoginController : MonoBehaviour
 
         loading.SetActive(false);
 
-        var resetFormPopUp = PopUpManager3.Add<ForgotPassword>();
+        var resetFormPopUp = PopUpManager.Add<ForgotPassword>();
         resetFormPopUp.Ok.onClick.AddListener(() => {
             OnReset();
         });
@@ -621,7 +621,7 @@ public class LoginController : MonoBehaviour
                     PopUpManager.Pop();
                     loading.SetActive(false);
 
-                    var registerForm = PopUpManager3.Add<RegistrationForm>();
+                    var registerForm = PopUpManager.Add<RegistrationForm>();
 
                     Info.SetActive(true);
                     Info.GetComponentInChildren<Text>().text = (string) data["msg"];

@@ -97,7 +97,7 @@ namespace Scenes.MainMenu
             });
 
             gui.buttons.settings.onClick.AddListener(() => {
-                var popup = PopUpManager2.Add<SettingsPopUp>();
+                var popup = PopUpManager.Add<SettingsPopUp>();
                 popup.loading = loading;
             });
 

@@ -4,8 +4,7 @@ using UnityEngine;
 namespace UI.PopUp
 {
     /// <summary>
-    /// Opens popups from their prefabs under the scene's PopUpContainer, on one stack shared by
-    /// every PopUpManager name.
+    /// Opens popups from their prefabs under the scene's PopUpContainer, on one stack.
     /// </summary>
     public class PopUpManager
     {
@@ -35,17 +34,5 @@ namespace UI.PopUp
                 }
             }
         }
-    }
-
-    public class PopUpManager1 : PopUpManager
-    {
-    }
-
-    public class PopUpManager2 : PopUpManager
-    {
-    }
-
-    public class PopUpManager3 : PopUpManager
-    {
     }
 }
