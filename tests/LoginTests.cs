@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 5: the Preloader and the Login scene (email login and its answers, registration, forgot password, Facebook, auto-login).</summary>
+    /// <summary>The Preloader and the Login scene (email login and its answers, registration, forgot password, Facebook, auto-login).</summary>
     public class LoginTests
     {
         const string Form = "PopUp/PopUpContainer/LoginForm(Clone)/";

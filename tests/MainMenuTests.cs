@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Main menu, settings, inbox and forced logout (issue 6), after the README's login.</summary>
+    /// <summary>Main menu, settings, inbox and forced logout, after the README's login.</summary>
     public class MainMenuTests
     {
         const string LogoutAnswer = "{\"status\": \"LOGOUT\"}";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Gem shop and purchases, gacha wheel, point exchange, fish collection and loyalty screen (issue 9), after the README's login.</summary>
+    /// <summary>Gem shop and purchases, gacha wheel, point exchange, fish collection and loyalty screen, after the README's login.</summary>
     public class ShopTests
     {
         const string Api = "blog/public/api/";

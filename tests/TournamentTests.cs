@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Issue 8: tournament list and calendar, a day's rooms, room list, room detail and registration, the older details screen, the result screens.</summary>
+    /// <summary>Tournament list and calendar, a day's rooms, room list, room detail and registration, the older details screen, the result screens.</summary>
     public class TournamentTests
     {
         const string List = "wait 1\n" + Game.Login + "click World/gui/buttons/tournament\nwait 1\n";
