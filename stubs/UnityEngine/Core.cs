@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: math types, time, input, screen, prefs, logging, application and device calls (DESIGN.md points 1, 7).
+// Stand-in for the Unity engine: math types, time, input, screen, prefs, logging, application and device calls.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

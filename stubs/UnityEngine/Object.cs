@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: objects, game objects, components and behaviours (DESIGN.md points 2, 5, 6).
+// Stand-in for the Unity engine: objects, game objects, components and behaviours.
 using System;
 using System.Collections;
 using System.Collections.Generic;

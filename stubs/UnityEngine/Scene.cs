@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the frame loop, lifecycle, coroutines, destroys and the blank-scene wiring (DESIGN.md points 1-5).
+// Stand-in for the Unity engine: the frame loop, lifecycle, coroutines, destroys and the blank-scene wiring.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: WWW and WWWForm over real HTTP; the setting GAME_SERVER sends every URL to this machine (DESIGN.md point 4).
+// Stand-in for the Unity engine: WWW and WWWForm over real HTTP; the setting GAME_SERVER sends every URL to this machine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
