@@ -156,12 +156,12 @@ public class FBholder : MonoBehaviour {
 
     IEnumerator registerViaFB()
     {
-        string url2 = LinkServer.url + "register_via_fb";
+        string url = LinkServer.url + "register_via_fb";
         WWWForm form = new WWWForm();
         form.AddField("fbid", id);
         form.AddField("email", email);
         form.AddField("image", image);
-        WWW www = new WWW(url2, form);
+        WWW www = new WWW(url, form);
         yield return www;
         if (www.error == null)
         {

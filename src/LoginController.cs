@@ -651,11 +651,11 @@ public class LoginController : MonoBehaviour
                         emailAlready = email;
                         passAlready = password;
                     }else{
-                        string otw = (string) data["code"];
-                        Debug.Log(otw);
+                        string code = (string) data["code"];
+                        Debug.Log(code);
                         openStoreBtn.gameObject.SetActive(false);
 
-                        if(otw == "Old Version"){
+                        if(code == "Old Version"){
                             openStoreBtn.gameObject.SetActive(true);
                         }
 

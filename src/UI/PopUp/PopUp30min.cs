@@ -31,7 +31,7 @@ namespace UI.PopUp
             PlayerPrefs.SetString("PopUpOn30min", "false");
         }
 
-        public void DisplayTodayInfo(List<TournamentInfo> info, List<Tournament> Tournamentss)
+        public void DisplayTodayInfo(List<TournamentInfo> info, List<Tournament> tournaments)
         {
             while (Container.childCount > 0)
             {
@@ -56,7 +56,7 @@ namespace UI.PopUp
                     roomTextbtn.GetComponent<Text>().text = roomInfo.Name;
                     scheduleText.GetComponent<Text>().text = roomInfo.Schedule.ToString();
 
-                    foreach (var tournament in Tournamentss)
+                    foreach (var tournament in tournaments)
                     {
                         if (tournament.Name == tournamentInfo.Name)
                         {
@@ -66,15 +66,15 @@ namespace UI.PopUp
 
                             ServiceAPI.GetTournamentRooms(rooms =>
                             {
-                                List<TournamentRoom> room = rooms.FindAll(tournamentRoom => tournamentRoom.Name == todayInfo.name);
+                                List<TournamentRoom> matchingRooms = rooms.FindAll(tournamentRoom => tournamentRoom.Name == todayInfo.name);
 
-                                foreach (Backend.Models.TournamentRoom roomv in room)
+                                foreach (Backend.Models.TournamentRoom room in matchingRooms)
                                 {
-                                    if (todayInfo.name == roomv.Name)
+                                    if (todayInfo.name == room.Name)
                                     {
                                         roomTextbtn.GetComponent<Button>().onClick.AddListener(delegate
                                         {
-                                            OnRoomDetails(roomv, tournament);
+                                            OnRoomDetails(room, tournament);
                                         });
                                         break;
                                     }
@@ -106,11 +106,11 @@ namespace UI.PopUp
         void OnRoomDetails(TournamentRoom roomInfo, Tournament tournament)
         {
             PlayerPrefs.SetInt("RoomDetail", 1);
-            var dy = new Dictionary<string, object>();
-            dy.Add("Tournament", tournament);
-            dy.Add("RoomInfo", roomInfo);
+            var payload = new Dictionary<string, object>();
+            payload.Add("Tournament", tournament);
+            payload.Add("RoomInfo", roomInfo);
 
-            Singleton<ScenePayload>.Instance.SetPayload("TournamentRoomDetails", dy);
+            Singleton<ScenePayload>.Instance.SetPayload("TournamentRoomDetails", payload);
             loading.SetActive(true);
             SceneManager.LoadSceneAsync("TournamentRoomDetails");
         }
