@@ -749,9 +749,7 @@ public class LoginController : MonoBehaviour
     }
 
     public void OpenStoreLink(){
-        string link = "https://play.google.com/store/apps/details?id=com.fenmenia.jackpotfishing";
-
-        Application.OpenURL(link);
+        Application.OpenURL("https://play.google.com/store/apps/details?id=com.fenmenia.jackpotfishing");
         
     }
 

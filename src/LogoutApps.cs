@@ -47,7 +47,7 @@ public class LogoutApps : MonoBehaviour {
         if (www.error == null){
             var N =JSON.Parse(www.text);
             PlayerPrefs.SetString ("SIMPAN", (string)N["status"]);
-             if (PlayerPrefs.GetString ("SIMPAN").ToString() == "LOGOUT") {
+             if (PlayerPrefs.GetString ("SIMPAN") == "LOGOUT") {
                 ForceLogout.Go();
 		}
         }

@@ -136,12 +136,11 @@ namespace Scenes.MainMenu
         private void GotoGame()
         {
             PlayerPrefs.SetFloat("counter", 90);
-            List<TargetFish> lf = new List<TargetFish>();
             ScenePayload.Instance.SetPayload("Game", new GameInitData
             {
                 Mode = GameMode.Free,
                 Session = null,
-                Targets = lf,
+                Targets = new List<TargetFish>(),
                 TimeLimit = 60,
                 RoomName = $"{string.Empty} - {string.Empty}"
             });
