@@ -651,11 +651,11 @@ public class LoginController : MonoBehaviour
                         emailAlready = email;
                         passAlready = password;
                     }else{
-                        string otw = (string) data["code"];
-                        Debug.Log(otw);
+                        string code = (string) data["code"];
+                        Debug.Log(code);
                         openStoreBtn.gameObject.SetActive(false);
 
-                        if(otw == "Old Version"){
+                        if(code == "Old Version"){
                             openStoreBtn.gameObject.SetActive(true);
                         }
 
@@ -749,9 +749,7 @@ public class LoginController : MonoBehaviour
     }
 
     public void OpenStoreLink(){
-        string link = "https://play.google.com/store/apps/details?id=com.fenmenia.jackpotfishing";
-
-        Application.OpenURL(link);
+        Application.OpenURL("https://play.google.com/store/apps/details?id=com.fenmenia.jackpotfishing");
         
     }
 
