@@ -120,7 +120,7 @@ namespace Scenes.Game
 			}
 		}
 
-		private void Error2()
+		private void ShowConnectionError()
 		{
 			PopUpManager.Pop();
 			var pop = ShowErrorMessage("Can't Connect To Server");
@@ -505,7 +505,7 @@ namespace Scenes.Game
 			}
 			else
 			{
-				Error2();
+				ShowConnectionError();
 			}
 		}
 
@@ -519,18 +519,18 @@ namespace Scenes.Game
 
 		public void OnThrowBobber()
 		{
-			List<TargetFish> ttt = new List<TargetFish>();
+			List<TargetFish> newTargets = new List<TargetFish>();
 			TargetFish[] TargetFishes = new TargetFish[8];
 			for (var i = 0; i < 5; i++)
 			{
 				TargetFishes[i] = new TargetFish();
 
-				ttt.Add(TargetFishes[i]);
+				newTargets.Add(TargetFishes[i]);
 
 			}
 			if (gameInitData.Targets.All(f => f.isCaught != TargetFish.Status.NotYet))
 			{
-				gameInitData.Targets.AddRange(ttt);
+				gameInitData.Targets.AddRange(newTargets);
 			}
 
 			var bobberSr = bobber.GetComponent<SpriteRenderer>();
@@ -605,7 +605,7 @@ namespace Scenes.Game
 			}
 			else
 			{
-				Error2();
+				ShowConnectionError();
 			}
 
 		}
@@ -639,7 +639,7 @@ namespace Scenes.Game
 			}
 			else
 			{
-				Error2();
+				ShowConnectionError();
 			}
 
 		}
@@ -665,7 +665,7 @@ namespace Scenes.Game
 			}
 			else
 			{
-				Error2();
+				ShowConnectionError();
 			}
 
 		}
@@ -1201,15 +1201,15 @@ namespace Scenes.Game
 		// Game controller main loop
 		private void Update()
 		{
-			GameObject a = GameObject.Find("PopUp");
+			GameObject popUp = GameObject.Find("PopUp");
 
 			if (PlayerPrefs.GetInt("GameTut") == 1)
 			{
-				a.GetComponent<Canvas>().enabled = true;
+				popUp.GetComponent<Canvas>().enabled = true;
 			}
 			else
 			{
-				a.GetComponent<Canvas>().enabled = false;
+				popUp.GetComponent<Canvas>().enabled = false;
 			}
 
 			if (toDetailGame)
