@@ -5,7 +5,7 @@ namespace Core.Models
     /// </summary>
     public class ResultGame
     {
-        public string ID_ONE;
+        public string WEIGHT_ONE;
         public string LEADER_ONE;
     }
 }

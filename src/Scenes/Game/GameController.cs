@@ -371,22 +371,22 @@ namespace Scenes.Game
 
 						if (found)
 						{
-							int loyalty = dataObject["data"]["GEM"].AsInt;
+							int gem = dataObject["data"]["GEM"].AsInt;
 							int jackpot = dataObject["data"]["POIN"].AsInt;
 
-							if (loyalty > 0 || jackpot > 0)
+							if (gem > 0 || jackpot > 0)
 							{
 								int percentageBonus = dataObject["data"]["PERCENTAGE_BONUS"].AsInt;
 								int generatePercentageBonus = UnityEngine.Random.Range(0, 100);
 
 								if (generatePercentageBonus >= percentageBonus)
 								{
-									loyalty = 0;
+									gem = 0;
 									jackpot = 0;
 								}
 							}
 
-							PlayerPrefs.SetString("SIMPAN", loyalty.ToString());
+							PlayerPrefs.SetString("SIMPAN", gem.ToString());
 							PlayerPrefs.SetString("SIMPAN2", jackpot.ToString());
 
 							if (PlayerPrefs.GetString("SIMPAN") != "0" && PlayerPrefs.GetString("SIMPAN2") != "0")
@@ -1395,14 +1395,14 @@ namespace Scenes.Game
 						}
 						else if (IsMouseButtonUp())
 						{
-							var timestamp = Time.realtimeSinceStartup - firstTouchTime;
-							var touching = Input.mousePosition - firstTouchPos;
+							var swipeDuration = Time.realtimeSinceStartup - firstTouchTime;
+							var swipeDelta = Input.mousePosition - firstTouchPos;
 
-							if (timestamp <= 0.5f && Math.Abs(touching.y / Screen.height) >= 0.2f)
+							if (swipeDuration <= 0.5f && Math.Abs(swipeDelta.y / Screen.height) >= 0.2f)
 							{
 								Handheld.Vibrate();
 
-								var swipeAmount = Mathf.Abs(touching.y / Screen.height * 640);
+								var swipeAmount = Mathf.Abs(swipeDelta.y / Screen.height * 640);
 
 								if (gui.swipeMeter.Swipe(swipeAmount) == 1)
 								{
@@ -1510,7 +1510,7 @@ namespace Scenes.Game
 						{
 							rangking[i].text = (string)dataObject["data"][i]["name_user"] + ", " + (string)dataObject["data"][i]["weight"] + " Kg";
 
-							temp.ID_ONE = (string)dataObject["data"][i]["weight"];
+							temp.WEIGHT_ONE = (string)dataObject["data"][i]["weight"];
 							temp.LEADER_ONE = (string)dataObject["data"][i]["name_user"] + ", ";
 							JackpotFishing.resultGame = temp;
 						}

@@ -11,11 +11,11 @@ namespace Scenes.Game
         
         public float Swipe(float amount)
         {
-            var xGaugeSize = powerGauge.sizeDelta;
+            var gaugeSize = powerGauge.sizeDelta;
             // Height stays within 0 to METER_BAR_LENGTH however large or negative the swipe amount
             // is.
-            xGaugeSize.y = Mathf.Clamp(xGaugeSize.y + amount, 0, METER_BAR_LENGTH);
-            powerGauge.sizeDelta = xGaugeSize;
+            gaugeSize.y = Mathf.Clamp(gaugeSize.y + amount, 0, METER_BAR_LENGTH);
+            powerGauge.sizeDelta = gaugeSize;
             
             // Returns the fill fraction, e.g. a height of 278 out of 556 gives 0.5.
             var fill = Mathf.Clamp01(powerGauge.sizeDelta.y / METER_BAR_LENGTH);
