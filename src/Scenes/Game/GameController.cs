@@ -268,8 +268,7 @@ namespace Scenes.Game
 					}
 				}
 			}
-			var sfx = "Audio/BGM/bgm-game-day";
-			AudioManager.Instance.PlayMusic(sfx);
+			AudioManager.Instance.PlayMusic("Audio/BGM/bgm-game-day");
 			gui.images.background.sprite = newSpriteBackground;
 		}
 

@@ -18,9 +18,7 @@ namespace Scenes.Game
             powerGauge.sizeDelta = gaugeSize;
             
             // Returns the fill fraction, e.g. a height of 278 out of 556 gives 0.5.
-            var fill = Mathf.Clamp01(powerGauge.sizeDelta.y / METER_BAR_LENGTH);
-
-            return fill;
+            return Mathf.Clamp01(powerGauge.sizeDelta.y / METER_BAR_LENGTH);
         }
 
         private void Awake()
