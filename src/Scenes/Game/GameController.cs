@@ -120,7 +120,7 @@ namespace Scenes.Game
 			}
 		}
 
-		private void Error2()
+		private void ShowConnectionError()
 		{
 			PopUpManager.Pop();
 			var pop = ShowErrorMessage("Can't Connect To Server");
@@ -268,8 +268,7 @@ namespace Scenes.Game
 					}
 				}
 			}
-			var sfx = "Audio/BGM/bgm-game-day";
-			AudioManager.Instance.PlayMusic(sfx);
+			AudioManager.Instance.PlayMusic("Audio/BGM/bgm-game-day");
 			gui.images.background.sprite = newSpriteBackground;
 		}
 
@@ -371,22 +370,22 @@ namespace Scenes.Game
 
 						if (found)
 						{
-							int loyalty = dataObject["data"]["GEM"].AsInt;
+							int gem = dataObject["data"]["GEM"].AsInt;
 							int jackpot = dataObject["data"]["POIN"].AsInt;
 
-							if (loyalty > 0 || jackpot > 0)
+							if (gem > 0 || jackpot > 0)
 							{
 								int percentageBonus = dataObject["data"]["PERCENTAGE_BONUS"].AsInt;
 								int generatePercentageBonus = UnityEngine.Random.Range(0, 100);
 
 								if (generatePercentageBonus >= percentageBonus)
 								{
-									loyalty = 0;
+									gem = 0;
 									jackpot = 0;
 								}
 							}
 
-							PlayerPrefs.SetString("SIMPAN", loyalty.ToString());
+							PlayerPrefs.SetString("SIMPAN", gem.ToString());
 							PlayerPrefs.SetString("SIMPAN2", jackpot.ToString());
 
 							if (PlayerPrefs.GetString("SIMPAN") != "0" && PlayerPrefs.GetString("SIMPAN2") != "0")
@@ -505,7 +504,7 @@ namespace Scenes.Game
 			}
 			else
 			{
-				Error2();
+				ShowConnectionError();
 			}
 		}
 
@@ -519,18 +518,18 @@ namespace Scenes.Game
 
 		public void OnThrowBobber()
 		{
-			List<TargetFish> ttt = new List<TargetFish>();
+			List<TargetFish> newTargets = new List<TargetFish>();
 			TargetFish[] TargetFishes = new TargetFish[8];
 			for (var i = 0; i < 5; i++)
 			{
 				TargetFishes[i] = new TargetFish();
 
-				ttt.Add(TargetFishes[i]);
+				newTargets.Add(TargetFishes[i]);
 
 			}
 			if (gameInitData.Targets.All(f => f.isCaught != TargetFish.Status.NotYet))
 			{
-				gameInitData.Targets.AddRange(ttt);
+				gameInitData.Targets.AddRange(newTargets);
 			}
 
 			var bobberSr = bobber.GetComponent<SpriteRenderer>();
@@ -605,7 +604,7 @@ namespace Scenes.Game
 			}
 			else
 			{
-				Error2();
+				ShowConnectionError();
 			}
 
 		}
@@ -639,7 +638,7 @@ namespace Scenes.Game
 			}
 			else
 			{
-				Error2();
+				ShowConnectionError();
 			}
 
 		}
@@ -665,7 +664,7 @@ namespace Scenes.Game
 			}
 			else
 			{
-				Error2();
+				ShowConnectionError();
 			}
 
 		}
@@ -1201,15 +1200,15 @@ namespace Scenes.Game
 		// Game controller main loop
 		private void Update()
 		{
-			GameObject a = GameObject.Find("PopUp");
+			GameObject popUp = GameObject.Find("PopUp");
 
 			if (PlayerPrefs.GetInt("GameTut") == 1)
 			{
-				a.GetComponent<Canvas>().enabled = true;
+				popUp.GetComponent<Canvas>().enabled = true;
 			}
 			else
 			{
-				a.GetComponent<Canvas>().enabled = false;
+				popUp.GetComponent<Canvas>().enabled = false;
 			}
 
 			if (toDetailGame)
@@ -1395,14 +1394,14 @@ namespace Scenes.Game
 						}
 						else if (IsMouseButtonUp())
 						{
-							var timestamp = Time.realtimeSinceStartup - firstTouchTime;
-							var touching = Input.mousePosition - firstTouchPos;
+							var swipeDuration = Time.realtimeSinceStartup - firstTouchTime;
+							var swipeDelta = Input.mousePosition - firstTouchPos;
 
-							if (timestamp <= 0.5f && Math.Abs(touching.y / Screen.height) >= 0.2f)
+							if (swipeDuration <= 0.5f && Math.Abs(swipeDelta.y / Screen.height) >= 0.2f)
 							{
 								Handheld.Vibrate();
 
-								var swipeAmount = Mathf.Abs(touching.y / Screen.height * 640);
+								var swipeAmount = Mathf.Abs(swipeDelta.y / Screen.height * 640);
 
 								if (gui.swipeMeter.Swipe(swipeAmount) == 1)
 								{
@@ -1510,7 +1509,7 @@ namespace Scenes.Game
 						{
 							rangking[i].text = (string)dataObject["data"][i]["name_user"] + ", " + (string)dataObject["data"][i]["weight"] + " Kg";
 
-							temp.ID_ONE = (string)dataObject["data"][i]["weight"];
+							temp.WEIGHT_ONE = (string)dataObject["data"][i]["weight"];
 							temp.LEADER_ONE = (string)dataObject["data"][i]["name_user"] + ", ";
 							JackpotFishing.resultGame = temp;
 						}
