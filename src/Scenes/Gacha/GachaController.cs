@@ -43,8 +43,8 @@ namespace Scenes.Gacha
         private int[] persentase;        
         private int[] ItemPersentase;
 
-        private string typePrice;
-        private string countPrice;
+        private string prizeCount;
+        private string prizeType;
 
         public Sprite[] tutSprite;
         private int tutInt;
@@ -261,7 +261,7 @@ namespace Scenes.Gacha
                 Header.GetComponent<HeaderPanel>().Refresh();
                 gui.HeaderPanel.BackButton.interactable = true;
                 var Message = PopUpManager.Add<CongratPopUp>();
-                Message.SetTextPrize(typePrice, countPrice, (PlayerPrefs.GetString("SIMPAN") == "true"));
+                Message.SetTextPrize(prizeCount, prizeType, (PlayerPrefs.GetString("SIMPAN") == "true"));
             }
             else
             {
@@ -427,17 +427,17 @@ namespace Scenes.Gacha
                     {
                         index = 7;
                     }
-                    typePrice = countRewardSpin[index].text;
-                    countPrice = type[index];
+                    prizeCount = countRewardSpin[index].text;
+                    prizeType = type[index];
 
-                    PlayerPrefs.SetString("SIMPAN", countPrice);
+                    PlayerPrefs.SetString("SIMPAN", prizeType);
                     if(PlayerPrefs.GetString("SIMPAN") == "Gem")
                     {
 
                     }
                     else
                     {
-                        StartCoroutine(TopUp(typePrice));
+                        StartCoroutine(TopUp(prizeCount));
                     }
 
                     if (Daily == true)
