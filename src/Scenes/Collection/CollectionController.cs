@@ -112,11 +112,11 @@ namespace Scenes.Collection
                         data.Reward = reward;
                         data.Weight = range;
 
-                        FishColllectionEntry data1;
-                        data1 = Instantiate(FishCollectionInstance);
-                        data1.IsCaught = JackpotFishing.FishCollection.Contains(data.Id);
-                        data1.Data = data;
-                        data1.transform.SetParent(gui.Content, false);
+                        FishColllectionEntry entry;
+                        entry = Instantiate(FishCollectionInstance);
+                        entry.IsCaught = JackpotFishing.FishCollection.Contains(data.Id);
+                        entry.Data = data;
+                        entry.transform.SetParent(gui.Content, false);
                     }
                 }
             }
