@@ -115,7 +115,7 @@ namespace Scenes.UserInbox
 					for (int i = 0; i < info["data"].AsArray.Count; i++)
 					{
 						// Add Each Message to listviews
-						GameObject obj = Instantiate(prefabMessage, ContentView.transform) as GameObject;
+						GameObject obj = Instantiate(prefabMessage, ContentView.transform);
 						InboxMessage im = obj.GetComponent<InboxMessage>();
 						im.SetData(info["data"][i]["id"].AsInt, info["data"][i]["Message"], info["data"][i]["POIN"].AsInt, info["data"][i]["GEM"].AsInt);
 						messages.Add(obj);
@@ -173,7 +173,7 @@ namespace Scenes.UserInbox
 					for (int i = 0; i < info["data"].AsArray.Count; i++)
 					{
 						// Add Each Message to listviews
-						GameObject obj = Instantiate(prefabMessage, ContentView.transform) as GameObject;
+						GameObject obj = Instantiate(prefabMessage, ContentView.transform);
 						InboxMessage im = obj.GetComponent<InboxMessage>();
 						im.SetData(info["data"][i]["id"].AsInt, info["data"][i]["Message"], info["data"][i]["POIN"].AsInt, info["data"][i]["GEM"].AsInt);
 						messages.Add(obj);
