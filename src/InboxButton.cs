@@ -40,9 +40,7 @@ public class InboxButton : MonoBehaviour
                 yield break;
             }
 
-            var inbox = data["data"].AsArray;
-            
-            int inboxCount = inbox.Count;
+            int inboxCount = data["data"].AsArray.Count;
             
             if(inboxCount > 0){
                 
