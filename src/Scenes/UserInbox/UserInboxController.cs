@@ -115,7 +115,7 @@ namespace Scenes.UserInbox
 					for (int i = 0; i < info["data"].AsArray.Count; i++)
 					{
 						// Add Each Message to listviews
-						GameObject obj = Instantiate(prefabMessage, ContentView.transform) as GameObject;
+						GameObject obj = Instantiate(prefabMessage, ContentView.transform);
 						InboxMessage im = obj.GetComponent<InboxMessage>();
 						im.SetData(info["data"][i]["id"].AsInt, info["data"][i]["Message"], info["data"][i]["POIN"].AsInt, info["data"][i]["GEM"].AsInt);
 						messages.Add(obj);
@@ -173,7 +173,7 @@ namespace Scenes.UserInbox
 					for (int i = 0; i < info["data"].AsArray.Count; i++)
 					{
 						// Add Each Message to listviews
-						GameObject obj = Instantiate(prefabMessage, ContentView.transform) as GameObject;
+						GameObject obj = Instantiate(prefabMessage, ContentView.transform);
 						InboxMessage im = obj.GetComponent<InboxMessage>();
 						im.SetData(info["data"][i]["id"].AsInt, info["data"][i]["Message"], info["data"][i]["POIN"].AsInt, info["data"][i]["GEM"].AsInt);
 						messages.Add(obj);
@@ -181,7 +181,7 @@ namespace Scenes.UserInbox
 
 					// Email, name and token are kept from the current player; id, gems and points
 					// come from the server.
-					User user = new User
+					JackpotFishing.Player = new User
 					{
 						PlayerId = int.Parse(info["user"]["UserID"]),
 						Gem = int.Parse(info["user"]["GEM"]),
@@ -190,7 +190,6 @@ namespace Scenes.UserInbox
 						Name = JackpotFishing.Player.Name,
 						Token = JackpotFishing.Player.Token
 					};
-					JackpotFishing.Player = user;
 				}
 			}
 			else
