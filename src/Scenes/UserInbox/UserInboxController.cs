@@ -181,7 +181,7 @@ namespace Scenes.UserInbox
 
 					// Email, name and token are kept from the current player; id, gems and points
 					// come from the server.
-					JackpotFishing.Player = new User
+					User user = new User
 					{
 						PlayerId = int.Parse(info["user"]["UserID"]),
 						Gem = int.Parse(info["user"]["GEM"]),
@@ -190,6 +190,7 @@ namespace Scenes.UserInbox
 						Name = JackpotFishing.Player.Name,
 						Token = JackpotFishing.Player.Token
 					};
+					JackpotFishing.Player = user;
 				}
 			}
 			else
