@@ -9,7 +9,6 @@ using System.Linq;
 using Utils;
 using Audio;
 using UnityEngine.SceneManagement;
-using UInity = UnityEngine;
 using UI;
 using UI.PopUp;
 using System;

@@ -9,7 +9,6 @@ using Audio;
 using UI.PopUp;
 using SimpleJSON;
 using UnityEngine.SceneManagement;
-using UInity = UnityEngine;
 using UI;
 using UnityEngine.UI;
 using UnityEngine.Events;

@@ -6,7 +6,6 @@ using UI.PopUp;
 using Utils;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using UInity = UnityEngine;
 using Core;
 using UnityEngine.SceneManagement;
 
