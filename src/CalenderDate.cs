@@ -7,16 +7,16 @@ public class CalenderDate : MonoBehaviour
     public Button      button;
     public string      date;
     public string      date2;
-    private GameObject word;
+    private GameObject world;
     
     void Start()
     {
         button.onClick.AddListener(KlikButton);
-        word = GameObject.Find("World");
+        world = GameObject.Find("World");
     }
     
     private void KlikButton()
     {
-        word.GetComponent<TournamentController>().onClickFromCalenderDate(date, date2);
+        world.GetComponent<TournamentController>().onClickFromCalenderDate(date, date2);
     }
 }
