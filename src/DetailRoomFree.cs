@@ -262,7 +262,7 @@ public class DetailRoomFree : MonoBehaviour
                     StartCoroutine(Leaderboard());
                 }
 
-                Champion pLeaderboardEntry = Resources.Load<Champion>("Prefabs/Tournament/Champion");
+                Champion pChampionEntry = Resources.Load<Champion>("Prefabs/Tournament/Champion");
 
                 // FOR_C holds time_end only briefly; it is replaced by the room note further down
                 // in this method.
@@ -306,22 +306,22 @@ public class DetailRoomFree : MonoBehaviour
                                 // existing rows and do not add duplicates.
                                 if (GameObject.Find("champion" + i.ToString()))
                                 {
-                                    Champion leaderboard = GameObject.Find("champion" + i.ToString()).GetComponent<Champion>();
-                                    leaderboard.name = "champion" + i.ToString();
-                                    leaderboard.prize.text = "Prize " + (i + 1).ToString();
-                                    leaderboard.value.text = "Rp. " + (string)N["data"]["data_champion"][i]["pulse"];
+                                    Champion champion = GameObject.Find("champion" + i.ToString()).GetComponent<Champion>();
+                                    champion.name = "champion" + i.ToString();
+                                    champion.prize.text = "Prize " + (i + 1).ToString();
+                                    champion.value.text = "Rp. " + (string)N["data"]["data_champion"][i]["pulse"];
 
-                                    leaderboard.transform.SetParent(contentPrize.transform, false);
+                                    champion.transform.SetParent(contentPrize.transform, false);
 
                                 }
                                 else
                                 {
-                                    Champion leaderboard = Instantiate(pLeaderboardEntry);
-                                    leaderboard.name = "champion" + i.ToString();
-                                    leaderboard.prize.text = "Prize " + (i + 1).ToString();
-                                    leaderboard.value.text = "Rp. " + (string)N["data"]["data_champion"][i]["pulse"];
+                                    Champion champion = Instantiate(pChampionEntry);
+                                    champion.name = "champion" + i.ToString();
+                                    champion.prize.text = "Prize " + (i + 1).ToString();
+                                    champion.value.text = "Rp. " + (string)N["data"]["data_champion"][i]["pulse"];
 
-                                    leaderboard.transform.SetParent(contentPrize.transform, false);
+                                    champion.transform.SetParent(contentPrize.transform, false);
 
                                 }
 
@@ -331,86 +331,86 @@ public class DetailRoomFree : MonoBehaviour
                     {
                         if (GameObject.Find("champion" + 1))
                         {
-                            Champion leaderboard = GameObject.Find("champion" + 1).GetComponent<Champion>();
-                            leaderboard.name = "champion" + 1;
-                            leaderboard.prize.text = "Prize " + (1).ToString();
-                            leaderboard.value.text = (string)N["data"]["data_room"]["Prize_1"];
+                            Champion champion = GameObject.Find("champion" + 1).GetComponent<Champion>();
+                            champion.name = "champion" + 1;
+                            champion.prize.text = "Prize " + (1).ToString();
+                            champion.value.text = (string)N["data"]["data_room"]["Prize_1"];
 
-                            leaderboard.transform.SetParent(contentPrize.transform, false);
+                            champion.transform.SetParent(contentPrize.transform, false);
 
                         }
                         else
                         {
-                            Champion leaderboard = Instantiate(pLeaderboardEntry);
-                            leaderboard.name = "champion" + 1;
-                            leaderboard.prize.text = "Prize " + (1).ToString();
-                            leaderboard.value.text = (string)N["data"]["data_room"]["Prize_1"];
+                            Champion champion = Instantiate(pChampionEntry);
+                            champion.name = "champion" + 1;
+                            champion.prize.text = "Prize " + (1).ToString();
+                            champion.value.text = (string)N["data"]["data_room"]["Prize_1"];
 
-                            leaderboard.transform.SetParent(contentPrize.transform, false);
+                            champion.transform.SetParent(contentPrize.transform, false);
 
                         }
 
                         if (GameObject.Find("champion" + 2))
                         {
-                            Champion leaderboard = GameObject.Find("champion" + 2).GetComponent<Champion>();
-                            leaderboard.name = "champion" + 2;
-                            leaderboard.prize.text = "Prize " + (2).ToString();
-                            leaderboard.value.text = (string)N["data"]["data_room"]["Prize_2"];
+                            Champion champion = GameObject.Find("champion" + 2).GetComponent<Champion>();
+                            champion.name = "champion" + 2;
+                            champion.prize.text = "Prize " + (2).ToString();
+                            champion.value.text = (string)N["data"]["data_room"]["Prize_2"];
 
-                            leaderboard.transform.SetParent(contentPrize.transform, false);
+                            champion.transform.SetParent(contentPrize.transform, false);
 
                         }
                         else
                         {
-                            Champion leaderboard = Instantiate(pLeaderboardEntry);
-                            leaderboard.name = "champion" + 2;
-                            leaderboard.prize.text = "Prize " + (2).ToString();
-                            leaderboard.value.text = (string)N["data"]["data_room"]["Prize_2"];
+                            Champion champion = Instantiate(pChampionEntry);
+                            champion.name = "champion" + 2;
+                            champion.prize.text = "Prize " + (2).ToString();
+                            champion.value.text = (string)N["data"]["data_room"]["Prize_2"];
 
-                            leaderboard.transform.SetParent(contentPrize.transform, false);
+                            champion.transform.SetParent(contentPrize.transform, false);
 
                         }
 
                         if (GameObject.Find("champion" + 3))
                         {
-                            Champion leaderboard = GameObject.Find("champion" + 3).GetComponent<Champion>();
-                            leaderboard.name = "champion" + 3;
-                            leaderboard.prize.text = "Prize " + (3).ToString();
-                            leaderboard.value.text = (string)N["data"]["data_room"]["Prize_3"];
+                            Champion champion = GameObject.Find("champion" + 3).GetComponent<Champion>();
+                            champion.name = "champion" + 3;
+                            champion.prize.text = "Prize " + (3).ToString();
+                            champion.value.text = (string)N["data"]["data_room"]["Prize_3"];
 
-                            leaderboard.transform.SetParent(contentPrize.transform, false);
+                            champion.transform.SetParent(contentPrize.transform, false);
 
                         }
                         else
                         {
-                            Champion leaderboard = Instantiate(pLeaderboardEntry);
-                            leaderboard.name = "champion" + 3;
-                            leaderboard.prize.text = "Prize " + (3).ToString();
-                            leaderboard.value.text = (string)N["data"]["data_room"]["Prize_3"];
+                            Champion champion = Instantiate(pChampionEntry);
+                            champion.name = "champion" + 3;
+                            champion.prize.text = "Prize " + (3).ToString();
+                            champion.value.text = (string)N["data"]["data_room"]["Prize_3"];
 
-                            leaderboard.transform.SetParent(contentPrize.transform, false);
+                            champion.transform.SetParent(contentPrize.transform, false);
 
                         }
 
                         if (GameObject.Find("champion" + 4))
                         {
-                            Champion leaderboard = GameObject.Find("champion" + 4).GetComponent<Champion>();
-                            leaderboard.name = "champion" + 4;
+                            Champion champion = GameObject.Find("champion" + 4).GetComponent<Champion>();
+                            champion.name = "champion" + 4;
                             // The fourth row shows the participant prize, not a ranked place.
-                            leaderboard.prize.text = "Partisipan";
-                            leaderboard.value.text = (string)N["data"]["data_room"]["Prize_4"];
+                            champion.prize.text = "Partisipan";
+                            champion.value.text = (string)N["data"]["data_room"]["Prize_4"];
 
-                            leaderboard.transform.SetParent(contentPrize.transform, false);
+                            champion.transform.SetParent(contentPrize.transform, false);
 
                         }
                         else
                         {
-                            Champion leaderboard = Instantiate(pLeaderboardEntry);
-                            leaderboard.name = "champion" + 4;
-                            leaderboard.prize.text = "Partisipan";
-                            leaderboard.value.text = (string)N["data"]["data_room"]["Prize_4"];
+                            Champion champion = Instantiate(pChampionEntry);
+                            champion.name = "champion" + 4;
+                            champion.prize.text = "Partisipan";
+                            champion.value.text = (string)N["data"]["data_room"]["Prize_4"];
 
-                            leaderboard.transform.SetParent(contentPrize.transform, false);
+                            champion.transform.SetParent(contentPrize.transform, false);
 
                         }
                     }
@@ -524,13 +524,13 @@ public class DetailRoomFree : MonoBehaviour
                 {
                     // The game starts with no targets and a 60 second limit; the server decides
                     // the tournament session.
-                    var par = new List<TargetFish>();
+                    var targets = new List<TargetFish>();
 
                     Singleton<ScenePayload>.Instance.SetPayload<GameInitData>("Game", new GameInitData
                     {
                         Mode = GameMode.Tournament,
                         Session = null,
-                        Targets = par,
+                        Targets = targets,
                         TimeLimit = 60f,
                         RoomName = "{0} - {1}".With(string.Empty, string.Empty)
                     });
@@ -587,13 +587,13 @@ public class DetailRoomFree : MonoBehaviour
 
                 }else if(PlayerPrefs.GetString("FOR_D") == "Register Gagal. Anda Sudah Register" && PlayerPrefs.GetString("FOR_C") == "Berlangsung")
                 {
-                    var par = new List<TargetFish>();
+                    var targets = new List<TargetFish>();
 
                     Singleton<ScenePayload>.Instance.SetPayload<GameInitData>("Game", new GameInitData
                     {
                         Mode = GameMode.Tournament,
                         Session = null,
-                        Targets = par,
+                        Targets = targets,
                         TimeLimit = 60f,
                         RoomName = "{0} - {1}".With(string.Empty, string.Empty)
                     });
