@@ -749,8 +749,7 @@ public class DetailRoomFree : MonoBehaviour
                             leaderboard.rank.text = (i + 1).ToString() + ".";
                             leaderboard.nameText.text = (string)N["data"][i]["name_user"];
                             leaderboard.value.text = (string)N["data"][i]["weight"];
-                            string url2 = (string)N["data"][i]["image"];
-                            leaderboard.InitWith(url2);
+                            leaderboard.InitWith((string)N["data"][i]["image"]);
                             leaderboard.transform.SetParent(contentLeaderboard.transform, false);
 
                         }
@@ -761,8 +760,7 @@ public class DetailRoomFree : MonoBehaviour
                             leaderboard.rank.text = (i + 1).ToString() + ".";
                             leaderboard.nameText.text = (string)N["data"][i]["name_user"];
                             leaderboard.value.text = (string)N["data"][i]["weight"];
-                            string url2 = (string)N["data"][i]["image"];
-                            leaderboard.InitWith(url2);
+                            leaderboard.InitWith((string)N["data"][i]["image"]);
 
                             leaderboard.transform.SetParent(contentLeaderboard.transform, false);
                         }
