@@ -648,7 +648,7 @@ public class DetailRoomFree : MonoBehaviour
     IEnumerator tunggu()
     {
         yield return new WaitForSeconds(3.0f);
-        PopUpManager1.Add<WaitingPopUp1>();
+        PopUpManager.Add<WaitingPopUp1>();
     }
 
 
