@@ -51,7 +51,7 @@ namespace Scenes.TournamentRoomDetails {
 
         private string tournamentID;
         private string tournamentName;
-        private string torunamentTimer;
+        private string tournamentTimer;
         private string TournamentGemRequired;
 
         protected string roomID;
@@ -139,7 +139,7 @@ namespace Scenes.TournamentRoomDetails {
 
             tournamentID = JackpotFishing.detailGame.TournamentID;
             tournamentName = JackpotFishing.detailGame.TournamentName;
-            torunamentTimer = JackpotFishing.detailGame.TournamentTimer;
+            tournamentTimer = JackpotFishing.detailGame.TournamentTimer;
             TournamentGemRequired = JackpotFishing.detailGame.TournamentGemReq;
 
             roomID = JackpotFishing.detailGame.RoomID;
@@ -165,7 +165,7 @@ namespace Scenes.TournamentRoomDetails {
             TournamentItem.Id = int.Parse(tournamentID);
             TournamentItem.Name = tournamentName;
             TournamentItem.GemReq = int.Parse(TournamentGemRequired);
-            TournamentItem.TimeLimit = int.Parse(torunamentTimer);
+            TournamentItem.TimeLimit = int.Parse(tournamentTimer);
             Singleton<ScenePayload>.Instance.SetPayload<Tournament>("TournamentRoomList", TournamentItem);
             loading.SetActive(true);
             SceneManager.LoadSceneAsync ("TournamentRoomList");
