@@ -129,13 +129,13 @@ namespace Scenes.TournamentRoomList
 
                     RectTransform content = gui.Content;
 
-                    TournamentRoomListEntry tournaments = Resources.Load<TournamentRoomListEntry>("Prefabs/Tournament/TournamentRoomListEntry");
+                    TournamentRoomListEntry entryPrefab = Resources.Load<TournamentRoomListEntry>("Prefabs/Tournament/TournamentRoomListEntry");
                     // "count" drives the loop, so it must not exceed the length of "data", and it
                     // must parse as an int or the coroutine throws.
                     int count = int.Parse(info["count"]);
                     for (int i = 0; i < count; i++)
                     {
-                        TournamentRoomListEntry newRoom = Instantiate<TournamentRoomListEntry>(tournaments);
+                        TournamentRoomListEntry newRoom = Instantiate<TournamentRoomListEntry>(entryPrefab);
                         newRoom.loading = loading;
                         newRoom.TournamentName = tournament.Name;
                         newRoom.TournamensGemsRequired = tournament.GemReq.ToString();
