@@ -223,21 +223,21 @@ namespace Scenes.TournamentList
                 RectTransform Container = gui.Content;
                 GameObject itemPrefab = Resources.Load("Prefabs/Tournament/PointListEntry") as GameObject;
                 PlayerPrefs.SetString("SIMPAN", jsonData["total"]);
-                GameObject[] newEntry1 = new GameObject[int.Parse(PlayerPrefs.GetString("SIMPAN"))];
+                GameObject[] newEntries = new GameObject[int.Parse(PlayerPrefs.GetString("SIMPAN"))];
                 loading.SetActive(true);
                 totalBanner = int.Parse(PlayerPrefs.GetString("SIMPAN"));
                 for (int i = 0; i < totalBanner; i++)
                 {
-                    newEntry1[i] = Instantiate(itemPrefab);
-                    newEntry1[i].transform.SetParent(Container, false);
-                    newEntry1[i].GetComponent<PointListEntry>().PointID = jsonData["data"][i]["id"];
-                    newEntry1[i].GetComponent<PointListEntry>().PointTitle.text = jsonData["data"][i]["title"];
-                    newEntry1[i].GetComponent<PointListEntry>().PointCoin.text = int.Parse(jsonData["data"][i]["poin"]).ToString("N0");
-                    newEntry1[i].GetComponent<PointListEntry>().PointBanner = jsonData["data"][i]["banner"];
-                    newEntry1[i].GetComponent<PointListEntry>().PointCost = jsonData["data"][i]["cost"];
-                    newEntry1[i].GetComponent<PointListEntry>().Poin = jsonData["data"][i]["poin"];
-                    newEntry1[i].GetComponent<PointListEntry>().OnDiKlik();
-                    StartCoroutine(getBanner(jsonData["data"][i]["banner"], newEntry1[i]));
+                    newEntries[i] = Instantiate(itemPrefab);
+                    newEntries[i].transform.SetParent(Container, false);
+                    newEntries[i].GetComponent<PointListEntry>().PointID = jsonData["data"][i]["id"];
+                    newEntries[i].GetComponent<PointListEntry>().PointTitle.text = jsonData["data"][i]["title"];
+                    newEntries[i].GetComponent<PointListEntry>().PointCoin.text = int.Parse(jsonData["data"][i]["poin"]).ToString("N0");
+                    newEntries[i].GetComponent<PointListEntry>().PointBanner = jsonData["data"][i]["banner"];
+                    newEntries[i].GetComponent<PointListEntry>().PointCost = jsonData["data"][i]["cost"];
+                    newEntries[i].GetComponent<PointListEntry>().Poin = jsonData["data"][i]["poin"];
+                    newEntries[i].GetComponent<PointListEntry>().OnDiKlik();
+                    StartCoroutine(getBanner(jsonData["data"][i]["banner"], newEntries[i]));
                 }
                 if (totalBanner <= 0) { loading.SetActive(false); }
             }
