@@ -133,10 +133,10 @@ public class GameResultTournamentVoucher : MonoBehaviour
             if(PlayerPrefs.GetString("SIMPAN") == "true")
             {
                 cek = true;
-                var rewFInal = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0,0}", double.Parse(dataPar["data"]["pulsaReward"]));
-                rewFInal = rewFInal.Replace(",", ".");
+                var rewardFinal = string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:0,0}", double.Parse(dataPar["data"]["pulsaReward"]));
+                rewardFinal = rewardFinal.Replace(",", ".");
                 Winner.SetActive(true);
-                Winner.GetComponent<Text>().text = "Pulsa Reward : Rp. " + rewFInal;
+                Winner.GetComponent<Text>().text = "Pulsa Reward : Rp. " + rewardFinal;
                 PlayerPrefs.SetString("SIMPAN", dataPar["data"]["phone"]);
                 if (PlayerPrefs.GetString("SIMPAN") != "0")
                 {
