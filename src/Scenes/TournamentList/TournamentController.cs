@@ -409,7 +409,7 @@ namespace Scenes.TournamentList
 							TimeLimit = int.Parse(n["data"][i]["timer"])
 						};
 
-						prefabArray[i] = Instantiate(prefab) as GameObject;
+						prefabArray[i] = Instantiate(prefab);
 						// false keeps the prefab's local layout instead of its world position when
 						// attached to the scroll content.
 						prefabArray[i].transform.SetParent(m_Content, false);
