@@ -36,8 +36,7 @@ namespace Scenes.TournamentList
         }
         private void ShowRoom()
         {
-            int poinSaveServer = JackpotFishing.Player.Loyalty;
-            if (poinSaveServer >= int.Parse(Poin))
+            if (JackpotFishing.Player.Loyalty >= int.Parse(Poin))
             {
                 var popup = PopUpManager.Add<ConfirmationPopup>();
                 popup.SetMessage("Yakin untuk menukar poin?");
