@@ -22,7 +22,7 @@ namespace Scenes.Collection
 
         public GUI gui;
 
-        FishColllectionEntry FishCollectionInstance;
+        FishCollectionEntry FishCollectionInstance;
 
         public GameObject loading;
 
@@ -35,7 +35,7 @@ namespace Scenes.Collection
                 SceneManager.LoadSceneAsync("MainMenu");
             });
             
-            FishCollectionInstance = Resources.Load<FishColllectionEntry>("Prefabs/Collection/FishCollectionEntry");
+            FishCollectionInstance = Resources.Load<FishCollectionEntry>("Prefabs/Collection/FishCollectionEntry");
         }
 
         void Update()
@@ -111,7 +111,7 @@ namespace Scenes.Collection
                         data.Reward = reward;
                         data.Weight = range;
 
-                        FishColllectionEntry entry;
+                        FishCollectionEntry entry;
                         entry = Instantiate(FishCollectionInstance);
                         entry.IsCaught = JackpotFishing.FishCollection.Contains(data.Id);
                         entry.Data = data;

@@ -8,7 +8,7 @@ namespace Scenes.Collection
     /// <summary>
     /// One fish of the collection: its name and image, the image darkened while not caught.
     /// </summary>
-    public class FishColllectionEntry : MonoBehaviour
+    public class FishCollectionEntry : MonoBehaviour
     {
         public Text FishName;
         public Image FishImage;

@@ -329,7 +329,7 @@ namespace Scenes.TournamentRoomDetails {
             if (www.error == null) {
                 getShowLeaderBoard(www.text);     
             } else {
-                Error2();
+                ShowConnectionError();
             }
         }
 
@@ -629,7 +629,7 @@ namespace Scenes.TournamentRoomDetails {
                 counter = float.Parse (jsonNode ["time"]);
             } else {
                 Destroy(cek);
-                Error2();
+                ShowConnectionError();
             }
         }
 
@@ -649,11 +649,11 @@ namespace Scenes.TournamentRoomDetails {
                 PopUpManager.Pop();
             } else {
                 PopUpManager.Pop();
-                Error2();
+                ShowConnectionError();
             }
         }
 
-        private void Error2()
+        private void ShowConnectionError()
         {
             var popUp = ShowErrorMessage("Can't Connect To Server");
             popUp.Ok.onClick.AddListener(() =>
@@ -663,7 +663,7 @@ namespace Scenes.TournamentRoomDetails {
             });
         }
 
-        private void Error3()
+        private void ShowConnectionErrorToLogin()
         {
             PopUpManager.Pop();
             var popUp = ShowErrorMessage("Can't Connect To Server");
@@ -711,11 +711,11 @@ namespace Scenes.TournamentRoomDetails {
 
                     Header.GetComponent<UI.HeaderPanel>().Refresh();
                 } else {
-                    Error3();
+                    ShowConnectionErrorToLogin();
                 }
             }
             else{
-                Error3();
+                ShowConnectionErrorToLogin();
             }
         }        
     }
