@@ -19,7 +19,7 @@ public class Leaderboard : MonoBehaviour {
     {
         try
         {
-            Utils.TextureCache.GetTexture2D(url, (t2d) => avatar.sprite = t2d);
+            Utils.TextureCache.GetTexture2D(url, (sprite) => avatar.sprite = sprite);
         }
         catch (Exception e)
         {

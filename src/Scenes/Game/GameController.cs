@@ -973,9 +973,9 @@ namespace Scenes.Game
 
 					string theurl = fish.FishImage;
 					theurl = LinkServer.urlFish + theurl;
-					TextureCache.GetTexture2D(theurl, (Sprite t2d) =>
+					TextureCache.GetTexture2D(theurl, (Sprite sprite) =>
 					{
-						gui.images.fishImage.sprite = t2d;
+						gui.images.fishImage.sprite = sprite;
 						gui.images.fishImage.color = Color.white;
 					});
 

@@ -67,9 +67,9 @@ namespace Scenes.GameResult
                 gui.FishImage.color  = Color.clear;
 
                 string fishImage = JackpotFishing.FishData[Caught[_fishIndex].FishId].FishImage;
-                TextureCache.GetTexture2D(fishImage, (t2d) =>
+                TextureCache.GetTexture2D(fishImage, (sprite) =>
                 {
-                    gui.FishImage.sprite = t2d;
+                    gui.FishImage.sprite = sprite;
                     gui.FishImage.color  = Color.white;
                 });
             }

@@ -254,10 +254,10 @@ namespace Scenes.TournamentList
             yield return www;
             if (www.error == null)
             {
-                TextureCache.GetTexture2D(banner, (t2d) =>
+                TextureCache.GetTexture2D(banner, (sprite) =>
                 {
 
-                    entry.GetComponent<PointListEntry>().Banner.overrideSprite = t2d;
+                    entry.GetComponent<PointListEntry>().Banner.overrideSprite = sprite;
                     totalBanner--;
                     if (totalBanner <= 0) { loading.SetActive(false); }
                 });

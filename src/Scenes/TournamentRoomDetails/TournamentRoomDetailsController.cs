@@ -353,8 +353,8 @@ namespace Scenes.TournamentRoomDetails {
                             Your.transform.Find("Name").GetComponent<Text>().text = jsonNode["your"][0]["name_user"];
                             Your.transform.Find("Score").GetComponent<Text>().text = jsonNode["your"][0]["weight"];
                             try {
-                                TextureCache.GetTexture2D(jsonNode ["your"] [0] ["image"], t2d => {
-                                    Your.transform.Find("Avatar").GetComponent<Image>().sprite = t2d;
+                                TextureCache.GetTexture2D(jsonNode ["your"] [0] ["image"], sprite => {
+                                    Your.transform.Find("Avatar").GetComponent<Image>().sprite = sprite;
                                 } );
                             } catch (Exception e) {
                                 Debug.LogError(e);
