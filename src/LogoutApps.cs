@@ -25,10 +25,8 @@ public class LogoutApps : MonoBehaviour {
    
         Dictionary<string, string> postHeader = new Dictionary<string, string>();
 		#region SEND_HEADER
-        #region SEND_HEADER
 		postHeader.Add("Accept", "application/json");
 		postHeader.Add("Authorization", "Bearer " + Core.JackpotFishing.Player.Token);
-		#endregion
 		#endregion
 		#region SERVER // FORM
 		string url = LinkServer.url + "is_this_you";
